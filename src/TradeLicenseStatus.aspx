@@ -1,0 +1,17 @@
+<%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<html><body>
+<form id="form1" runat="server">
+<w:Button ID="btnClose" runat="server" Text="Close" Method="OnClose" />
+<w:TextTemplate ID="ttMessage" runat="server" />
+<w:EditBox ID="ebLicenseNumber" runat="server" Label="License #" Bind="TradeLicense.LicenseNumber" ReadOnly="true" />
+<w:EditBox ID="ebBusinessName" runat="server" Label="Business" Bind="TradeLicense.BusinessName" ReadOnly="true" />
+<w:EditBox ID="ebLicenseType" runat="server" Label="License Type" Bind="TradeLicense.LicenseType.LicenseType" ReadOnly="true" />
+<w:EditBox ID="ebStatus" runat="server" Label="Status" Bind="TradeLicense.TradeStatus.Code" ReadOnly="true" />
+<w:Grid ID="gRevStatus" runat="server" Bind="TradeLicense.Reviews" KeyColumn="gcReviewKey">
+  <w:GridColumn ID="gcReviewKey" runat="server" Header="Review #" Bind="Review.ReviewKey" Zoom="Welririx.CDR.TradeLicense.TradeReviewViewerApplet" ZoomColumn="gcReviewKey" />
+  <w:GridColumn ID="gcReviewType" runat="server" Header="Review Type" Bind="Review.ReviewType.Code" />
+  <w:GridColumn ID="gcDueDate" runat="server" Header="Due Date" Bind="Review.DueDate" />
+  <w:GridColumn ID="gcResult" runat="server" Header="Result" Bind="Review.ReviewResult.Code" />
+</w:Grid>
+</form>
+</body></html>

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="Welririx.CDR.TradeLicense.TradeReviewDetailBlankPage" %>
+

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="System.Web.UI.UserControl" %>
+<w:HTMLComments ID="hcReviewComments" runat="server" Bind="Review.Comments" />

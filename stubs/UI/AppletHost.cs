@@ -1,0 +1,164 @@
+// Stand-in for the Welririx framework (not available here): the applet host (sessions, windows, starting applets),
+// used by the pages and, without a web page, by tests.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Globalization;
+using System.Linq;
+using System.Web;
+using Welririx.Core;
+using Welririx.Core.AccessControl;
+using Welririx.UI.Web.Events;
+
+namespace Welririx.UI.Web
+{
+    /// <summary>A page of an applet that is open: the browser shows the topmost one as Url?aid=InstanceId.</summary>
+    public class AppletWindow
+    {
+        public VisualApplet Applet { get; }
+        public string Url { get; internal set; }
+        public bool Modal { get; }
+        public string Title { get; }
+        public int Width { get; }
+        public int Height { get; }
+        /// <summary>InitialLoad has run for this window.</summary>
+        public bool Loaded { get; internal set; }
+
+        internal AppletWindow(VisualApplet applet, string url, bool modal, string title, int width, int height)
+        {
+            Applet = applet; Url = url; Modal = modal; Title = title; Width = width; Height = height;
+        }
+
+        /// <summary>The browser address of the window.</summary>
+        public string Href => AppletHost.Resolve(Url) + "?aid=" + HttpUtility.UrlEncode(Applet.VContext.InstanceId);
+    }
+
+    /// <summary>One user's applets and windows (kept in the ASP.NET session; in memory without one).</summary>
+    public class HostSession
+    {
+        int next;
+        public IAccessUser User { get; set; }
+        /// <summary>VContext.Session of every applet of this session.</summary>
+        public Hashtable Values { get; } = new Hashtable();
+        public List<VisualApplet> Applets { get; } = new List<VisualApplet>();
+        public List<AppletWindow> Windows { get; } = new List<AppletWindow>();
+        public AppletWindow Topmost => Windows.LastOrDefault();
+
+        public HostSession(IAccessUser user) { User = user; }
+        internal string NewId() => "A" + (++next).ToString(CultureInfo.InvariantCulture);
+        public VisualApplet Find(string instanceId) => instanceId == null ? null : Applets.FirstOrDefault(a => a.VContext.InstanceId == instanceId);
+    }
+
+    public static class AppletHost
+    {
+        public const string HomePage = "~/Home.aspx";
+        const string SessionKey = "Welririx.HostSession";
+
+        /// <summary>The user named by appSettings["DefaultUser"].</summary>
+        public static IAccessUser DefaultUser => AccessUser.Load(ConfigurationManager.AppSettings["DefaultUser"] ?? "") ?? AccessUser.Users.FirstOrDefault();
+
+        /// <summary>The web session's host session (created on first use); null without a web request.</summary>
+        public static HostSession WebSession
+        {
+            get
+            {
+                var s = HttpContext.Current?.Session;
+                if (s == null) return null;
+                if (!(s[SessionKey] is HostSession h)) s[SessionKey] = h = new HostSession(DefaultUser);
+                return h;
+            }
+            set { HttpContext.Current.Session[SessionKey] = value; }
+        }
+
+        /// <summary>Starts an applet: create by moniker, SetDefaultValues, InitView by the arguments. In a web
+        /// request it joins the user's session; otherwise (tests) it gets a session of its own.</summary>
+        public static VisualApplet Start(string moniker, IAccessUser user, params object[] args)
+        {
+            Launch(WebSession ?? new HostSession(user), moniker, user, null, null, args, null, out VisualApplet a);
+            return a;
+        }
+
+        internal static Result Launch(HostSession host, string moniker, IAccessUser user, VisualApplet parent, EventDelegate callback,
+            object[] args, Action<VisualApplet> prepare, out VisualApplet applet)
+        {
+            applet = null;
+            Type t = TypeFinder.ByName(moniker);
+            if (t == null || !typeof(VisualApplet).IsAssignableFrom(t))
+                return new Result(parent, -1, ResultSeverity.Error, "Unknown applet " + moniker + ".");
+            var a = applet = (VisualApplet)Activator.CreateInstance(t);
+            a.Host = host;
+            a.VContext.InstanceId = host.NewId();
+            a.CurrentUser = user ?? host.User;
+            a.Parent = parent;
+            a.ParentDelegate = callback;
+            host.Applets.Add(a);
+            parent?.Children.Add(a);
+            prepare?.Invoke(a);
+            a.Enter();
+            Result r = a.Begin(args);
+            r += a.RunDeferred();
+            a.Leave();
+            return r;
+        }
+
+        /// <summary>Calls an applet method by name as a posted button does (state settings, deferred calls).
+        /// Set applet.VContext.SourceID first when the method reads it.</summary>
+        public static Result Invoke(VisualApplet applet, string method, params object[] args)
+        {
+            applet.Enter();
+            try
+            {
+                Result r = applet.CallByName(method, args);
+                r += applet.RunDeferred();
+                return r;
+            }
+            finally { applet.Leave(); }
+        }
+
+        /// <summary>Runs the applet's InitialLoad as its page's first load does.</summary>
+        public static Result InitialLoad(VisualApplet applet)
+        {
+            applet.Enter();
+            Result r = applet.RunInitialLoad() + applet.RunDeferred();
+            applet.Leave();
+            return r;
+        }
+
+        /// <summary>Sets a control value as a posted page does (also into the property the control is bound to,
+        /// when a bind is given).</summary>
+        public static void SetControlValue(VisualApplet applet, string name, object value, string bind = null)
+        {
+            if (!applet.Registry.ContainsKey(name)) applet.Registry[name] = new ControlInfo { Name = name, Id = name, Bind = bind };
+            applet.VContext.ControlValues[name] = value;
+            if (bind != null && !(value is Controls.GridState)) applet.WriteBind(bind, value, name);
+        }
+
+        /// <summary>The window the browser shows for the applet's session.</summary>
+        public static AppletWindow TopWindow(VisualApplet applet) => applet.Host?.Topmost;
+
+        /// <summary>"~/X.aspx" as a browser path.</summary>
+        internal static string Resolve(string url)
+        {
+            if (url == null || !url.StartsWith("~")) return url;
+            string root = HttpRuntime.AppDomainAppVirtualPath ?? "/";
+            return root.TrimEnd('/') + "/" + url.Substring(1).TrimStart('/');
+        }
+    }
+
+    /// <summary>How values show in a page.</summary>
+    internal static class Format
+    {
+        public static string Text(object v)
+        {
+            switch (v)
+            {
+                case null: return "";
+                case DateTime d: return d == DateTime.MinValue ? "" : d.TimeOfDay == TimeSpan.Zero ? d.ToString("yyyy-MM-dd") : d.ToString("yyyy-MM-dd HH:mm");
+                case IFormattable f: return f.ToString(null, CultureInfo.InvariantCulture);
+                case Core.IComponent c when !(v is IEnumerable): return Text(c.PrimaryKey);
+                default: return v.ToString();
+            }
+        }
+    }
+}
