@@ -1,8 +1,9 @@
-<%@ Page Language="C#" Inherits="Welririx.CDR.TradeLicense.CreateTradeReview" %>
+<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.CDR.TradeLicense.CreateTradeReview" %>
 <html><body>
 <form id="form1" runat="server">
 <w:NavigationBar ID="nbCreateTradeReview" runat="server">
   <w:Button ID="btnSave" runat="server" Text="Save" Method="SaveTradeReview" />
+  <w:Button ID="btnCancel" runat="server" Text="Cancel" Method="CloseView" />
 </w:NavigationBar>
 <w:GroupBox ID="GroupBox1" runat="server" Text="Review">
   <w:EditBox ID="ebLicenseNumber" runat="server" Label="License #" Bind="Review.TradeLicense.LicenseNumber" Popup="TradeLicensesPopup" />

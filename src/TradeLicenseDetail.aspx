@@ -1,10 +1,10 @@
-<%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.UI.Web.Controls.Page" %>
 <html><body>
 <form id="form1" runat="server">
 <w:NavigationBar ID="nbLicenseDetail" runat="server">
   <w:Button ID="btnEdit" runat="server" Text="Edit Selected" Method="OnEdit" />
   <w:Button ID="btnSave" runat="server" Text="Save" Method="OnSave" />
-  <w:Button ID="btnClose" runat="server" Text="Close" Method="OnClose" />
+  <w:Button ID="btnClose" runat="server" Text="Close" Method="CloseView" />
 </w:NavigationBar>
 <w:EditBox ID="ebLicenseNumber" runat="server" Label="License #" Bind="TradeLicense.LicenseNumber" ReadOnly="true" />
 <w:Grid ID="gDetails" runat="server" Bind="TradeLicense.Details" KeyColumn="gcDetailKey">

@@ -1,7 +1,7 @@
-<%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.UI.Web.Controls.Page" %>
 <html><body>
 <form id="form1" runat="server">
-<w:Button ID="btnClose" runat="server" Text="Close" Method="OnClose" />
+<w:Button ID="btnClose" runat="server" Text="Close" Method="CloseView" />
 <w:EditBox ID="ebLicenseNumber" runat="server" Label="License #" Bind="TradeLicense.LicenseNumber" ReadOnly="true" />
 <w:EditBox ID="ebBusinessName" runat="server" Label="Business" Bind="TradeLicense.BusinessName" ReadOnly="true" />
 <w:EditBox ID="ebLicenseType" runat="server" Label="License Type" Bind="TradeLicense.LicenseType.LicenseType" ReadOnly="true" />

@@ -1,7 +1,8 @@
-<%@ Page Language="C#" Inherits="Welririx.CDR.TradeLicense.TradeResolveReviewProblems" %>
+<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.CDR.TradeLicense.TradeResolveReviewProblems" %>
 <html><body>
 <form id="form1" runat="server">
 <w:Button ID="btnSave" runat="server" Text="Save" Method="OnClickSave" />
+<w:Button ID="btnCancel" runat="server" Text="Cancel" Method="CloseView" />
 <w:GroupArea ID="gbViolatedCode" runat="server" Text="Resolution">
   <w:EditBox ID="ebResolveCode" runat="server" Label="Resolution" Bind="ReviewProblem.Resolution.Code" />
   <w:EditBox ID="ebResolutionDateTime" runat="server" Label="Resolved On" Bind="ReviewProblem.ResolutionDate" />

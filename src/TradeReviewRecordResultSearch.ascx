@@ -2,9 +2,7 @@
 <w:NavigationBar ID="NavigationBar1" runat="server">
   <w:Button ID="button1" runat="server" Text="Search" Method="PerformSearch" />
   <w:Button ID="button2" runat="server" Text="Record Results" Method="OnRecordResult" />
-  <w:Button ID="button3" runat="server" Text="Find License" Method="TradeLicensesPopup" />
-  <w:Button ID="button4" runat="server" Text="Refresh" Method="PerformSearch" />
-  <w:Button ID="button5" runat="server" Text="Close" />
+  <w:Button ID="button5" runat="server" Text="Close" Method="CloseView" />
 </w:NavigationBar>
 <w:GroupBox ID="gbSearchCriteria" runat="server" Text="Search Criteria">
   <w:EditBox ID="ebReviewer" runat="server" Label="Reviewer" Bind="Review.AssignedTo.EmployeeID" />

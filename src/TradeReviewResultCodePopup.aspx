@@ -1,10 +1,10 @@
-<%@ Page Language="C#" Inherits="Welririx.CDR.TradeLicense.TradeReviewResultCodePopup" %>
+<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.CDR.TradeLicense.TradeReviewResultCodePopup" %>
 <html><body>
 <form id="form1" runat="server">
 <w:NavigationBar ID="NBTradeReviewResultCodePopup" runat="server">
   <w:Button ID="btnSearch" runat="server" Text="Search" Method="OnSearch" />
   <w:Button ID="btnOk" runat="server" Text="OK" Method="OnSelect" />
-  <w:Button ID="btnCancel" runat="server" Text="Cancel" Method="OnCancel" />
+  <w:Button ID="btnCancel" runat="server" Text="Cancel" Method="CloseView" />
 </w:NavigationBar>
 <w:EditBox ID="ebResultCode" runat="server" Label="Result" Bind="ReviewResult.Code" />
 <w:EditBox ID="ebCodeDesc" runat="server" Label="Description" Bind="ReviewResult.Description" />

@@ -1,6 +1,7 @@
-<%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.UI.Web.Controls.Page" %>
 <html><body>
 <form id="form1" runat="server">
+<w:Button ID="btClose" runat="server" Text="Close" Method="CloseView" />
 <w:EditBox ID="ebDetailType" runat="server" Label="Detail" Bind="ReviewDetail.ReviewDetailType.Description" ReadOnly="true" />
 <w:EditBox ID="ebDetailValue" runat="server" Label="Value" Bind="ReviewDetail.Value" ReadOnly="true" />
 <w:Grid ID="gDetailLog" runat="server" Bind="ReviewDetailLog" KeyColumn="gcLogKey">

@@ -15,9 +15,6 @@ namespace Welririx.CDR.TradeLicense
             CompList.Add(license, "TradeLicense");
             return r + OpenWindow(PagePath + "/TradeLicenseViewer.aspx", 800, 600);
         }
-
-        /// <summary>Button method.</summary>
-        public Result OnClose() => CloseView();
     }
 
     /// <summary>Gets a license; edits the values of its details (the detail chosen in the grid goes to
@@ -50,9 +47,6 @@ namespace Welririx.CDR.TradeLicense
             if (r.IsSuccess) r += ((ITradeLicense)CompList.GetByID("TradeLicense")).Details.Load();
             return r;
         }
-
-        /// <summary>Button method.</summary>
-        public Result OnClose() => CloseView();
     }
 
     /// <summary>Shows a license with a status message (e.g. "Successfully created Review #12") and opens the
@@ -65,22 +59,11 @@ namespace Welririx.CDR.TradeLicense
             var license = new TradeLicense { User = CurrentUser, TradeLicenseKey = licenseKey };
             Result r = license.LoadByKey();
             CompList.Add(license, "TradeLicense");
-            SaveStateValue("Message", (message + childKey + " " + errorMessage).Trim());
+            SetControlValue("ebMessage", (message + childKey + " " + errorMessage).Trim());
             r += OpenWindow(PagePath + "/TradeLicenseStatus.aspx", 800, 600);
             if (r.IsSuccess && !string.IsNullOrEmpty(childApplet))
                 r += CallChildApplet(childApplet, null, childAppletKey);
             return r;
         }
-
-        protected override Result InitialLoad()
-        {
-            Result r = base.InitialLoad();
-            var tt = FindControl<TextTemplate>("ttMessage");
-            if (tt != null) tt.Text = (string)GetStateValue("Message");
-            return r;
-        }
-
-        /// <summary>Button method.</summary>
-        public Result OnClose() => CloseView();
     }
 }

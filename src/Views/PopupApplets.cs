@@ -23,15 +23,12 @@ namespace Welririx.CDR.TradeLicense
         /// <summary>What the caller's callback receives: the grid state.</summary>
         protected virtual object[] Values(GridState gs) => new object[] { gs };
 
-        /// <summary>Button method: closes with the chosen row.</summary>
+        /// <summary>Button method: closes with the chosen row (without values when none is chosen).</summary>
         public Result OnSelect()
         {
             GridState gs = GetControlValContaining(GridId) as GridState;
-            return gs == null ? CloseView() : CloseView(Values(gs));
+            return gs?.SelectedKey == null ? CloseView() : CloseView(Values(gs));
         }
-
-        /// <summary>Button method: closes without a choice.</summary>
-        public Result OnCancel() => CloseView();
 
         protected static DBOperativeCollection Where(string path, ComparisonOperator op, object value)
         {
@@ -68,9 +65,11 @@ namespace Welririx.CDR.TradeLicense
     }
 
     /// <summary>Gets (filter group, review type key, code); lists the result codes allowed for that review type.
-    /// The grid's key is the code.</summary>
+    /// Returns the chosen code as a plain value (the callers write it into the box that opened the popup).</summary>
     public class TradeFilterCodePopupApplet : TradePopupApplet
     {
+        protected override object[] Values(GridState gs) => new object[] { Convert.ToString(gs.SelectedKey) };
+
         public Result InitView(params object[] args)
         {
             var group = (CDRFilterCodeGroupType)args[0];
@@ -101,7 +100,7 @@ namespace Welririx.CDR.TradeLicense
         }
 
         /// <summary>Button method: lists the codes matching the criteria.</summary>
-        public Result OnSearch() => OnSearch(Convert.ToString(GetControlValContaining("ckEffectiveOnly")) != "");
+        public Result OnSearch() => OnSearch(GetControlValContaining("ckEffectiveOnly") as bool? ?? true);
 
         Result OnSearch(bool effectiveOnly)
         {

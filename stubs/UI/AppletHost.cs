@@ -9,6 +9,7 @@ using System.Linq;
 using System.Web;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
+using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 
 namespace Welririx.UI.Web
@@ -43,9 +44,25 @@ namespace Welririx.UI.Web
         public Hashtable Values { get; } = new Hashtable();
         public List<VisualApplet> Applets { get; } = new List<VisualApplet>();
         public List<AppletWindow> Windows { get; } = new List<AppletWindow>();
+        /// <summary>Message boxes of applets that closed before their page showed them.</summary>
+        public List<CmdShowMessageBox> Messages { get; } = new List<CmdShowMessageBox>();
         public AppletWindow Topmost => Windows.LastOrDefault();
 
         public HostSession(IAccessUser user) { User = user; }
+
+        /// <summary>Takes the message boxes no page of theirs will show: of closed applets and of applets (other
+        /// than shown) without a window.</summary>
+        internal List<CmdShowMessageBox> TakeMessages(VisualApplet shown)
+        {
+            var list = Messages.ToList();
+            Messages.Clear();
+            foreach (var a in Applets.Where(x => x != shown && !x.Windows.Any()))
+            {
+                list.AddRange(a.Commands.OfType<CmdShowMessageBox>());
+                a.Commands.RemoveAll(c => c is CmdShowMessageBox);
+            }
+            return list;
+        }
         internal string NewId() => "A" + (++next).ToString(CultureInfo.InvariantCulture);
         public VisualApplet Find(string instanceId) => instanceId == null ? null : Applets.FirstOrDefault(a => a.VContext.InstanceId == instanceId);
     }
@@ -131,7 +148,7 @@ namespace Welririx.UI.Web
         {
             if (!applet.Registry.ContainsKey(name)) applet.Registry[name] = new ControlInfo { Name = name, Id = name, Bind = bind };
             applet.VContext.ControlValues[name] = value;
-            if (bind != null && !(value is Controls.GridState)) applet.WriteBind(bind, value, name);
+            if (bind != null && !(value is GridState)) applet.WriteBind(bind, value, name);
         }
 
         /// <summary>The window the browser shows for the applet's session.</summary>

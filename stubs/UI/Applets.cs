@@ -79,7 +79,7 @@ namespace Welririx.UI.Web
     public class ControlInfo
     {
         public string Name, Id, Bind, Kind, CheckedValue;
-        public bool Required, ReadOnly;
+        public bool Required, Disabled;
     }
 
     /// <summary>The applet's Page: commands for the page (queued on the applet, shown when its page renders).</summary>
@@ -104,7 +104,7 @@ namespace Welririx.UI.Web
     public class VisualApplet
     {
         readonly Dictionary<string, object> state = new Dictionary<string, object>();
-        internal readonly List<Action> Deferred = new List<Action>();
+        internal readonly List<Func<Result>> Deferred = new List<Func<Result>>();
         internal readonly List<CmdBase> Sticky = new List<CmdBase>();
         /// <summary>Loaded content of tabs ("pane$tab") and swap containers (decorated name) → .ascx.</summary>
         internal readonly Dictionary<string, string> Contents = new Dictionary<string, string>();
@@ -182,7 +182,7 @@ namespace Welririx.UI.Web
             {
                 var d = Deferred[0];
                 Deferred.RemoveAt(0);
-                d();
+                r += d();
             }
             return r;
         }
@@ -289,8 +289,13 @@ namespace Welririx.UI.Web
             if (Format.Text(cur).Trim() == Format.Text(value).Trim()) return;
             try
             {
-                if (cur is IComponent c) c.PrimaryKey = value;
-                else if (p.GetSetMethod(true) != null) p.SetValue(target, ComponentMeta.ConvertTo(value, p.PropertyType));
+                // A key typed into a referenced component (a code box) loads that record.
+                if (cur is IComponent c) { c.PrimaryKey = value; c.LoadByKey(); }
+                else if (p.GetSetMethod(true) != null)
+                {
+                    p.SetValue(target, ComponentMeta.ConvertTo(value, p.PropertyType));
+                    if (seg.Length > 2 && target is BusinessComponent bc && bc.Meta.Key == p) bc.LoadByKey();
+                }
             }
             catch (Exception) { if (controlName != null) PostErrors[controlName] = "'" + value + "' is not a valid value."; }
         }
@@ -325,20 +330,22 @@ namespace Welririx.UI.Web
         public Result SetViewPage(string url) => Open(url, false, null, 0, 0);
         public Result OpenModalWindow(string url, int width, int height, string title) => Open(url, true, title, width, height);
 
-        public Result CloseModalView()
+        Result RemoveModal()
         {
-            var w = TopModal();
-            if (w != null) Host.Windows.Remove(w);
+            Host.Windows.Remove(TopModal());
             return Result.Success;
         }
 
+        /// <summary>Closes the modal, or the applet when no modal is open.</summary>
+        public Result CloseModalView() => TopModal() == null ? CloseView() : RemoveModal();
+
         /// <summary>Closes the modal, or the applet (with the value) when no modal is open.</summary>
-        public Result CloseModalView(bool value) => TopModal() == null ? CloseView(value) : CloseModalView();
+        public Result CloseModalView(bool value) => TopModal() == null ? CloseView(value) : RemoveModal();
 
         /// <summary>Closes the modal; calls the method on this applet once the current handler has returned.</summary>
         public Result CloseModalView(string method, params object[] args)
         {
-            CloseModalView();
+            if (TopModal() != null) RemoveModal();
             Deferred.Add(() => CallByName(method, args));
             return Result.Success;
         }
@@ -373,6 +380,7 @@ namespace Welririx.UI.Web
             Host?.Windows.RemoveAll(w => w.Applet == this);
             SaveStateSettings(true);
             CleanUpStateSettings();
+            Host?.Messages.AddRange(Commands.OfType<CmdShowMessageBox>());
             Host?.Applets.Remove(this);
             Parent?.Children.Remove(this);
             VContext.Page = null;
@@ -581,11 +589,11 @@ namespace Welririx.UI.Web
             return Result.Success;
         }
 
-        /// <summary>Makes the read-only boxes of the viewer editable.</summary>
+        /// <summary>Enables the viewer's disabled boxes (Enabled="false" in the markup) for editing.</summary>
         public virtual Result InfoEditButtonClicked(string editId)
         {
             Result r = Result.Success;
-            foreach (var ci in Registry.Values.Where(c => c.ReadOnly)) r += Page.AddCommand(new CmdSetControlAttribute(ci.Name, "ReadOnly", false));
+            foreach (var ci in Registry.Values.Where(c => c.Disabled)) r += Page.AddCommand(new CmdSetControlAttribute(ci.Name, "Enabled", true));
             return r;
         }
 

@@ -196,6 +196,8 @@ namespace Welririx.UI.Web.Controls
     /// <summary>Holds a user control that SwapView (or page extensions) load.</summary>
     public class UserControlContainer : ContainerControl
     {
+        /// <summary>The .ascx shown until SwapView loads another.</summary>
+        public string Src { get; set; }
         public string AppletId { get; set; }
         public string AppletMoniker { get; set; }
     }

@@ -195,11 +195,15 @@ namespace Welririx.UI.Web.Controls
 
         protected override void AddParsedSubObject(object obj) { if (obj is GridColumn c) Columns.Add(c); }
 
+        /// <summary>Rows from a query table; the grid's columns (when it has any) replace the state's.</summary>
         public Result AddData(DataTablePager table)
         {
-            State.SetColumns(Columns);
-            State.KeyColumn = KeyColumn;
-            State.MultiSelect = MultiSelect;
+            if (Columns.Count > 0)
+            {
+                State.SetColumns(Columns);
+                State.KeyColumn = KeyColumn;
+                State.MultiSelect = MultiSelect;
+            }
             return State.AddData(table);
         }
 
@@ -235,7 +239,7 @@ namespace Welririx.UI.Web.Controls
                 object v = (r.Cells[zc] ?? r.Cells[int.Parse(rc[1])]).Value;
                 return v is string str && int.TryParse(str, out int n) ? n : v;
             }
-            page.RunZoom(name, col.Zoom, Value(row), s.Rows.Select(Value).ToArray(), s);
+            page.RunZoom(name, col.Zoom, Value(row), s.Rows.Select(Value).ToArray(), s, Bind);
         }
 
         protected override void Render(HtmlTextWriter w)

@@ -8,6 +8,7 @@ using System.Web.SessionState;
 using System.Web.UI;
 using Welririx.Core;
 using Welririx.UI.Web;
+using Welririx.UI.Web.Events;
 
 namespace Welririx.UI.Web.Controls
 {
@@ -111,6 +112,7 @@ namespace Welririx.UI.Web.Controls
                 a.VContext.ControlValues[name] = v;
                 if (vc.Bind != null && !(v is string[])) a.WriteBind(vc.Bind, v, name);
             }
+            int n = a.Commands.Count;
             string act = Request.Form["wact"];
             if (act != null)
             {
@@ -121,7 +123,7 @@ namespace Welririx.UI.Web.Controls
                     if (i > 0 && FindControl(act.Substring(0, i)) is IClickable c) c.Click(this, act.Substring(i + 1));
                 }
             }
-            a.RunDeferred();
+            Report(a, a.RunDeferred(), n);
         }
 
         protected override void OnPreRender(EventArgs e)
@@ -134,11 +136,7 @@ namespace Welririx.UI.Web.Controls
             ApplySticky();
             foreach (var c in a.Commands.Where(c => c.Key == null).ToList()) c.Apply(this);
             a.Commands.Clear();
-            foreach (var o in Host.Applets.Where(x => x != a && !x.Windows.Any()))
-            {
-                foreach (var m in o.Commands.OfType<CmdShowMessageBox>()) m.Apply(this);
-                o.Commands.RemoveAll(c => c is CmdShowMessageBox);
-            }
+            foreach (var m in Host.TakeMessages(a)) m.Apply(this);
             foreach (var vc in Walk(this).OfType<IValueControl>())
             {
                 string name = NameOf((Control)vc);
@@ -146,7 +144,7 @@ namespace Welririx.UI.Web.Controls
                 vc.Show(bound ? a.ReadBind(vc.Bind) : a.VContext.ControlValues[name]);
                 if (bound && !(vc is SearchRange)) a.VContext.ControlValues[name] = vc is CheckBox cb ? (object)cb.Checked : vc is EditBox eb ? eb.Text : ((HTMLComments)vc).Text;
             }
-            string title = HeaderTitle ?? Window?.Title;
+            string title = HeaderTitle ?? Window?.Title ?? a.GetType().Name;
             if (Header != null && title != null) Title = title;
             var sb = new StringBuilder("<input type=\"hidden\" name=\"aid\" value=\"" + HttpUtility.HtmlAttributeEncode(a.VContext.InstanceId) + "\"/>");
             sb.Append("<div class=\"head\"><a href=\"" + AppletHost.Resolve(AppletHost.HomePage) + "\">Home</a> | <b>" + Html.Enc(title) + "</b></div>");
@@ -174,7 +172,7 @@ namespace Welririx.UI.Web.Controls
         #region Actions
         void Report(VisualApplet a, Result r, int commandsBefore)
         {
-            if (r != null && r.HasFailed && r.Description.Length > 0 && !a.Commands.Skip(commandsBefore).OfType<CmdShowMessageBox>().Any())
+            if (r != null && r.HasFailed && r.Description.Length > 0 && !a.Commands.Skip(commandsBefore).Any(c => c is CmdShowMessageBox || c is CmdSetValidationMsg))
                 a.OpenMessageBox(r.Description, CmdShowMessageBox.MessageBoxType.Error);
         }
 
@@ -217,12 +215,19 @@ namespace Welririx.UI.Web.Controls
             state.Refresh(true);
         }
 
-        internal void RunZoom(string gridName, string moniker, object value, object[] keys, GridState state)
+        /// <summary>Opens the zoom applet as a child with the value; when it closes, a grid bound to a collection
+        /// property reloads that collection.</summary>
+        internal void RunZoom(string gridName, string moniker, object value, object[] keys, GridState state, string bind)
         {
             var a = CurrentApplet;
             a.VContext.SourceID = gridName;
             int n = a.Commands.Count;
-            Report(a, AppletHost.Launch(Host, moniker, a.CurrentUser, a, v => state.Refresh(true), new[] { value }, c => c.ZoomKeys = keys, out _), n);
+            EventDelegate refresh = v =>
+            {
+                if (bind != null && bind.Contains(".") && a.ReadBind(bind) is Core.Business.IOwnedCollection oc) oc.Load();
+                return state.Refresh(true);
+            };
+            Report(a, AppletHost.Launch(Host, moniker, a.CurrentUser, a, refresh, new[] { value }, c => c.ZoomKeys = keys, out _), n);
         }
         #endregion
 
@@ -262,7 +267,7 @@ namespace Welririx.UI.Web.Controls
                 {
                     Name = name, Id = c.ID, Bind = vc?.Bind ?? (c as Grid)?.Bind, Kind = c.GetType().Name,
                     Required = (c as EditBox)?.Required == true && c.Visible && ((EditBox)c).Enabled,
-                    ReadOnly = (c as EditBox)?.ReadOnly == true, CheckedValue = (c as CheckBox)?.CheckedValue
+                    Disabled = (c as EditBox)?.Enabled == false, CheckedValue = (c as CheckBox)?.CheckedValue
                 };
                 if (c is Grid g)
                 {
@@ -289,6 +294,7 @@ namespace Welririx.UI.Web.Controls
             {
                 string key = c is TabPage && c.Parent is TabPane ? NameOf(c.Parent) + "$" + c.ID : c is UserControlContainer ? NameOf(c) : null;
                 if (key != null && a.Contents.TryGetValue(key, out string ascx)) LoadContents(Load(c, ascx));
+                else if (c is UserControlContainer u && !string.IsNullOrEmpty(u.Src)) LoadContents(Load(c, u.Src));
             }
         }
 
