@@ -1,4 +1,4 @@
-<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.CDR.TradeLicense.CreateTradeReview" %>
+<%@ Page Language="C#" Inherits="Welririx.CDR.TradeLicense.CreateTradeReview" %>
 <html><body>
 <form id="form1" runat="server">
 <w:NavigationBar ID="nbCreateTradeReview" runat="server">

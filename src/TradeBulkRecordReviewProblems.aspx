@@ -1,4 +1,4 @@
-<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.CDR.TradeLicense.TradeBulkRecordReviewProblems" %>
+<%@ Page Language="C#" Inherits="Welririx.CDR.TradeLicense.TradeBulkRecordReviewProblems" %>
 <html><body>
 <form id="form1" runat="server">
 Record review problems

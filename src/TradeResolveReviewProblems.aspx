@@ -1,4 +1,4 @@
-<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.CDR.TradeLicense.TradeResolveReviewProblems" %>
+<%@ Page Language="C#" Inherits="Welririx.CDR.TradeLicense.TradeResolveReviewProblems" %>
 <html><body>
 <form id="form1" runat="server">
 <w:Button ID="btnSave" runat="server" Text="Save" Method="OnClickSave" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.CDR.TradeLicense.TradeReviewDeleteConfirm" %>
+<%@ Page Language="C#" Inherits="Welririx.CDR.TradeLicense.TradeReviewDeleteConfirm" %>
 <html><body>
 <form id="form1" runat="server">
 <w:GroupBox ID="GroupBox1" runat="server" Text="Delete the selected records?" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.CDR.TradeLicense.TradeReviewDetailsPopup" %>
+<%@ Page Language="C#" Inherits="Welririx.CDR.TradeLicense.TradeReviewDetailsPopup" %>
 <html><body>
 <form id="form1" runat="server">
 <w:NavigationBar ID="PageNavBar" runat="server">

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.CDR.TradeLicense.TradeReviewRecordResult" %>
+<%@ Page Language="C#" Inherits="Welririx.CDR.TradeLicense.TradeReviewRecordResult" %>
 <html><body>
 <form id="form1" runat="server">
 <w:NavigationBar ID="nbTradeReviewRecordResult" runat="server">

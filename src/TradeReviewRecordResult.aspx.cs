@@ -255,7 +255,7 @@ namespace Welririx.CDR.TradeLicense
             {
                 reviewKeys.Add(Converter.CastToInt(review));
             }
-            return InitView(reviewKeys.ToArray());
+            return InitView(reviewKeys[0]);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.CDR.TradeLicense.TradeReviewResolveInfo" %>
+<%@ Page Language="C#" Inherits="Welririx.CDR.TradeLicense.TradeReviewResolveInfo" %>
 <html><body>
 <form id="form1" runat="server">
 <w:NavigationBar ID="NBTradeResolveInfo" runat="server">

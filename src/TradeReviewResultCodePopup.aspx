@@ -1,4 +1,4 @@
-<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.CDR.TradeLicense.TradeReviewResultCodePopup" %>
+<%@ Page Language="C#" Inherits="Welririx.CDR.TradeLicense.TradeReviewResultCodePopup" %>
 <html><body>
 <form id="form1" runat="server">
 <w:NavigationBar ID="NBTradeReviewResultCodePopup" runat="server">

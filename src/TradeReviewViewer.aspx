@@ -1,4 +1,4 @@
-<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.CDR.TradeLicense.TradeReviewViewer" %>
+<%@ Page Language="C#" Inherits="Welririx.CDR.TradeLicense.TradeReviewViewer" %>
 <html><body>
 <form id="form1" runat="server">
 <w:NavigationBar ID="nbTradeReviewViewer" runat="server">

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.UI.Web.Controls.Page" %>
+<%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
 <%@ Register TagPrefix="uc" TagName="Blank" Src="TradeReviewDetailBlankPage.ascx" %>
 <html><body>
 <form id="form1" runat="server">
@@ -11,7 +11,7 @@
 </w:NavigationBar>
 <w:TabPane ID="tpViewerDetail" runat="server">
 <w:TabPage ID="tbDetail" runat="server" Text="Detail" Moniker="Welririx.CDR.TradeLicense.TradeReviewViewerDetailApplet" Method="Rule_swpDetails" />
-<w:TabPage ID="tbComment" runat="server" Text="Comments" Moniker="Welririx.CDR.TradeLicense.TradeReviewViewerDetailApplet" Method="Rule_swpComments" />
+<w:TabPage ID="tbComment" runat="server" Text="Comments" Moniker="Welririx.CDR.TradeLicense.TradeReviewViewerDetailApplet" Method="OnSelectComments" />
 </w:TabPane>
 <w:UserControlContainer ID="UserControlUcc" runat="server"><uc:Blank ID="ucBlank" runat="server" /></w:UserControlContainer>
 </form>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" EnableViewState="false" Inherits="Welririx.UI.Web.Controls.Page" %>
+<%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
 <html><body>
 <form id="form1" runat="server">
 <w:Button ID="btClose" runat="server" Text="Close" Method="CloseView" />

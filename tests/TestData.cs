@@ -29,7 +29,8 @@ namespace Welririx.CDR.TradeLicense.Tests
         protected static T Load<T>(object key) where T : BusinessComponent, new()
         {
             var c = new T { PrimaryKey = key };
-            Assert.True(c.LoadByKey().IsSuccess, typeof(T).Name + " " + key + " not found");
+            Result r = c.LoadByKey();
+            Assert.True(r.IsSuccess && !r.IsNoDataFound, typeof(T).Name + " " + key + " not found");
             return c;
         }
     }

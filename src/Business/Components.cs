@@ -114,6 +114,14 @@ namespace Welririx.CDR.TradeLicense
         public ReviewAttachmentCollection ReviewAttachments => this.Child(ref attachments, "Review");
         public ReviewLogCollection Log => this.Child(ref log, "Review");
 
+        /// <summary>Loads the review; its collections are read afresh on their next use (callers reload a review
+        /// to see its problems as stored, e.g. after a bulk update of them).</summary>
+        public override Result LoadByKey()
+        {
+            problems = null; details = null; attachments = null; log = null;
+            return base.LoadByKey();
+        }
+
         /// <summary>Problems whose resolution code is blank.</summary>
         public int GetOpenProblemCount()
         {

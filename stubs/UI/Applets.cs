@@ -524,8 +524,9 @@ namespace Welririx.UI.Web
         #endregion
 
         #region Tabs and views
-        /// <summary>Loads the .ascx into the tab (kept for later requests) and shows the tab.</summary>
-        public Result FillTab(string paneId, string tabId, string ascx) => Fill(paneId, tabId, ascx, true);
+        /// <summary>Loads the .ascx into the tab (kept for later requests); the shown tab stays (SetCurrentTab and
+        /// a click on a tab change it).</summary>
+        public Result FillTab(string paneId, string tabId, string ascx) => Fill(paneId, tabId, ascx, false);
 
         internal Result Fill(string paneId, string tabId, string ascx, bool select)
         {

@@ -74,7 +74,8 @@ namespace Welririx.UI.Web.Host
         protected override void OnLoad(EventArgs e)
         {
             var host = AppletHost.WebSession;
-            object[] keys = Request.QueryString.GetValues("key")?.Cast<object>().ToArray() ?? new object[0];
+            // A key that is a number is passed as an int, as a grid zoom passes it (InitView(object) casts it).
+            object[] keys = Request.QueryString.GetValues("key")?.Select(k => int.TryParse(k, out int i) ? (object)i : k).ToArray() ?? new object[0];
             Result r;
             try { r = AppletHost.Launch(host, Request.QueryString["moniker"], host.User, null, null, keys, null, out _); }
             catch (Exception ex) { r = new Result(-1, ResultSeverity.Error, ex.Message, ex); }

@@ -32,13 +32,18 @@ namespace Welririx.UI.Web.Controls
 
         bool IsPost => Request.HttpMethod == "POST";
 
+        /// <summary>No view state: the applet keeps the state, and tab content loaded on demand would not match it.</summary>
+        public Page() { EnableViewState = false; }
+
         #region Lifecycle
         protected override void OnInit(EventArgs e)
         {
             base.OnInit(e);
             Host = AppletHost.WebSession;
             string path = Request.AppRelativeCurrentExecutionFilePath;
-            var a = Host.Find(Request.QueryString["aid"] ?? Request.Form["aid"]);
+            string aid = Request.QueryString["aid"] ?? Request.Form["aid"];
+            var a = Host.Find(aid);
+            if (a == null && aid == null && string.IsNullOrEmpty(Applet)) return; // a page of no applet shows its markup
             if (a == null)
             {
                 if (!string.IsNullOrEmpty(Applet))
@@ -77,7 +82,7 @@ namespace Welririx.UI.Web.Controls
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            if (Redirected) return;
+            if (Redirected || CurrentApplet == null) return;
             var a = CurrentApplet;
             Register(this);
             ApplySticky();
@@ -129,7 +134,7 @@ namespace Welririx.UI.Web.Controls
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
-            if (Redirected) return;
+            if (Redirected || CurrentApplet == null) return;
             var a = CurrentApplet;
             Register(this);
             foreach (var g in Walk(this).OfType<Grid>()) if (g.State.Source != null) g.State.Refresh(true);
