@@ -726,16 +726,16 @@ namespace Welririx.CDR.TradeLicense
                             {
                                 if (cell.Column.ID != null)
                                 {
-                                    // Code, description and license number are all written to the
-                                    // same source control. When a row holds more than one of them,
-                                    // the last cell bound this way wins.
+                                    // The type code goes to the type box (also when Save opened the
+                                    // popup), the description to the description box, and the license
+                                    // number to the control that opened the popup.
                                     if (cell.Column.Bind.CompareTo("ReviewType.Code") == 0)
                                     {
-                                        SetControlValue(sourceControl, cell.Value.ToString());
+                                        SetControlValueContaining("ebReviewType", cell.Value.ToString());
                                     }
                                     else if (cell.Column.Bind.CompareTo("ReviewType.Description") == 0)
                                     {
-                                        SetControlValue(sourceControl, cell.Value.ToString());
+                                        SetControlValueContaining("ebReviewDescription", cell.Value.ToString());
                                     }
                                     else if (cell.Column.Bind.CompareTo("ReviewType.ReviewTypeKey") == 0)
                                     {

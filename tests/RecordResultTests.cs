@@ -1,32 +1,238 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using Welririx.Core;
+using Welririx.Core.AccessControl;
+using Welririx.Search;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Welririx.CDR.TradeLicense.Tests
 {
     public class RecordResultTests : TestData
     {
-        readonly ITestOutputHelper o;
-        public RecordResultTests(ITestOutputHelper o) { this.o = o; }
+        const string Ns = "Welririx.CDR.TradeLicense.";
 
-        [Fact]
-        public void Scratch()
+        static VisualApplet Start(IAccessUser user, string applet, params object[] args) => AppletHost.Start(Ns + applet, user, args);
+
+        static GridState Grid(string id, string keyBind, params object[] keys)
         {
-            var rr = AppletHost.Start("Welririx.CDR.TradeLicense.TradeReviewRecordResultApplet", Alice, 1010);
-            AppletHost.SetControlValue(rr, "tp_c_gridReviewDetails", new GridState("tp_c_gridReviewDetails"));
-            var r = AppletHost.Invoke(rr, "OnAddReviewDetail");
-            o.WriteLine(r.Description);
-            var pop = rr.Children.Last();
-            o.WriteLine(pop.GetType().Name);
-            var g = new GridState("ReviewDetailTypeGrid"); g.Columns.Add(new GridColumn("k", "", "ReviewDetailType.ReviewDetailTypeKey")); g.AddRow(41).Selected = true;
-            AppletHost.SetControlValue(pop, "ReviewDetailTypeGrid", g);
-            r = AppletHost.Invoke(pop, "OnSelect");
-            o.WriteLine(r.Description + r.IsSuccess);
-            foreach (var c in rr.Commands) o.WriteLine(c.ToString());
-            o.WriteLine(Load<Review>(1010).ReviewDetails.Count.ToString());
+            var gs = new GridState(id) { KeyColumn = "k" };
+            gs.Columns.Add(new GridColumn("k", "", keyBind));
+            foreach (object k in keys) gs.AddRow(k);
+            return gs;
+        }
+
+        static void Select(GridState gs, params int[] keys)
+        {
+            foreach (var row in gs.Rows) row.Selected = keys.Contains(Converter.CastToInt(row.Key));
+        }
+
+        static int[] Keys(GridState gs) => gs.Rows.Select(r => Converter.CastToInt(r.Key)).ToArray();
+
+        static List<string> Messages(VisualApplet a) =>
+            a.Commands.OfType<CmdShowMessageBox>().Concat(a.Host.Messages).Select(m => m.Message).ToList();
+
+        static string Page(VisualApplet a) => AppletHost.TopWindow(a)?.Url;
+
+        static void Result(VisualApplet a, string box, string code) => AppletHost.SetControlValue(a, box, code, "Review.ReviewResult.Code");
+
+        static VisualApplet Search(out GridState gs)
+        {
+            var s = Start(Alice, "TradeReviewRecordResultSearchApplet");
+            gs = Grid("s_gTradeReviews", "Review.ReviewKey");
+            gs.Columns[0].ID = "gcReviewKey";
+            gs.KeyColumn = "gcReviewKey";
+            AppletHost.SetControlValue(s, gs.ID, gs);
+            s.VContext.ControlValues[((SearchApplet)s).EditBoxGridName] = gs.ID;
+            AppletHost.Invoke(s, "PerformSearch");
+            return s;
+        }
+
+        /// <summary>A: the search lists the user's open reviews; one selected opens the single job, whose Save &amp; Close refreshes the search.</summary>
+        [Fact]
+        public void SearchRecordsOneReviewAndRefreshes()
+        {
+            var s = Search(out GridState gs);
+            Assert.Equal(new[] { 1001, 1002, 1007 }, Keys(gs));
+            AppletHost.Invoke(s, "OnRecordResult");
+            Assert.Contains("No reviews are selected in the grid.", Messages(s));
+
+            Select(gs, 1001);
+            AppletHost.Invoke(s, "OnRecordResult");
+            var rr = Assert.IsType<TradeReviewRecordResultApplet>(s.Children.Single());
+            Result(rr, "ebReviewResult", "PASS");
+            AppletHost.Invoke(rr, "OnClickRecordCodeViolationSaveAndClose");
+
+            Assert.Empty(s.Children);
+            Assert.Equal(new[] { 1002, 1007 }, Keys(gs));
+            Assert.Empty(gs.SelectedRows);
+            var review = Load<Review>(1001);
+            Assert.Equal("PASS", review.ReviewResult.Code);
+            Assert.Equal("ALICE", review.ResultBy.EmployeeID);
+        }
+
+        /// <summary>B: a zoomed viewer (key, true) opens the record-result job (the int[] slip), and Save &amp; Close refreshes the viewer.</summary>
+        [Fact]
+        public void ZoomedViewerRecordsResultAndRefreshes()
+        {
+            var v = Start(Alice, "TradeReviewViewerApplet", 1002, true);
+            AppletHost.Invoke(v, "OnPlanRecordResults");
+            var rr = Assert.IsType<TradeReviewRecordResultApplet>(v.Children.Single());
+            Assert.Equal("~/TradeReviewRecordResult.aspx", Page(rr));
+            Assert.Empty(Messages(rr));
+
+            Result(rr, "ebReviewResult", "PASS");
+            AppletHost.Invoke(rr, "OnClickRecordCodeViolationSaveAndClose");
+            Assert.Empty(v.Children);
+            Assert.Equal("PASS", ((IReview)v.CompList.GetByID("Review")).ReviewResult.Code);
+            Assert.Contains("The review result was recorded.", Messages(v));
+        }
+
+        /// <summary>C: several selected open the group job; Save records every review and the search refreshes.</summary>
+        [Fact]
+        public void SearchRecordsGroupAndRefreshes()
+        {
+            var s = Search(out GridState gs);
+            Select(gs, 1001, 1002);
+            AppletHost.Invoke(s, "OnRecordResult");
+            var g = Assert.IsType<TradeReviewRecordResultGroupApplet>(s.Children.Single());
+            AppletHost.InitialLoad(g);
+            Assert.Equal(2, ((ReviewProblemCollection)g.CompList.GetByID("ReviewProblems")).Count);
+
+            Result(g, "ebRevResult", "PASS");
+            AppletHost.Invoke(g, "OnRecordResultSave");
+            Assert.Empty(s.Children);
+            Assert.Equal(new[] { 1007 }, Keys(gs));
+            Assert.Equal("PASS", Load<Review>(1001).ReviewResult.Code);
+            Assert.Equal("ALICE", Load<Review>(1002).ResultBy.EmployeeID);
+        }
+
+        /// <summary>A code the review type does not allow is refused on the result box and nothing is stored.</summary>
+        [Fact]
+        public void InvalidResultCodeStoresNothing()
+        {
+            var rr = Start(Alice, "TradeReviewRecordResultApplet", 1002);
+            Result(rr, "ebReviewResult", "FAIL");
+            AppletHost.Invoke(rr, "OnClickRecordCodeViolationSaveAndClose");
+            var msg = Assert.Single(rr.Commands.OfType<CmdSetValidationMsg>());
+            Assert.Equal(("ebReviewResult", "Invalid Review Result"), (msg.ControlId, msg.Message));
+            Assert.Equal("~/TradeReviewRecordResult.aspx", Page(rr));
+            Assert.Equal("", Load<Review>(1002).ReviewResult.Code.Trim());
+        }
+
+        /// <summary>A re-review result opens the modal; OK records the result and schedules a new review (one review and a group).</summary>
+        [Fact]
+        public void ReReviewSchedulesNewReviews()
+        {
+            var rr = Start(Alice, "TradeReviewRecordResultApplet", 1002);
+            Result(rr, "ebReviewResult", "REREV");
+            AppletHost.Invoke(rr, "OnRecordResultSave", "Save");
+            Assert.Equal("~/TradeReReview.aspx", Page(rr));
+            Assert.Equal("", Load<Review>(1002).ReviewResult.Code.Trim());
+            AppletHost.SetControlValue(rr, "ebDueDate", "2027-01-10", "ReReview.DueDate");
+            AppletHost.SetControlValue(rr, "ebAssignedTo", "BOB", "ReReview.AssignedTo.EmployeeID");
+            AppletHost.SetControlValue(rr, "ebComments", "Check again", "ReReview.Comments");
+            AppletHost.Invoke(rr, "OnReReviewOkay");
+
+            Assert.Equal("~/TradeReviewRecordResult.aspx", Page(rr));
+            Assert.Equal("REREV", Load<Review>(1002).ReviewResult.Code);
+            var next = Load<Review>(1011);
+            Assert.Equal((101, 22, 2, new DateTime(2027, 1, 10), "BOB", true, "Check again", ""),
+                (next.TradeLicense.TradeLicenseKey, next.ReviewType.ReviewTypeKey, next.ReviewTypeNumber, next.DueDate,
+                 next.AssignedTo.EmployeeID, next.IsAssigned, next.Comments, next.ReviewResult.Code.Trim()));
+
+            var g = Start(Alice, "TradeReviewRecordResultGroupApplet", new[] { 1001, 1007 });
+            Result(g, "ebRevResult", "REREV");
+            AppletHost.Invoke(g, "OnRecordResultSave");
+            Assert.Equal("~/TradeReReview.aspx", Page(g));
+            AppletHost.SetControlValue(g, "ebDueDate", "2027-02-01", "ReReview.DueDate");
+            AppletHost.Invoke(g, "OnReReviewOkay");
+            Assert.Equal(new[] { "REREV", "REREV" }, new[] { 1001, 1007 }.Select(k => Load<Review>(k).ReviewResult.Code));
+            Assert.Equal(new[] { (101, 21), (103, 22) }, new[] { 1012, 1013 }.Select(k => Load<Review>(k))
+                .Select(r => (r.TradeLicense.TradeLicenseKey, r.ReviewType.ReviewTypeKey)));
+        }
+
+        /// <summary>A resolve result with an automatic code resolves the open problems at once; without one it asks in the modal.</summary>
+        [Fact]
+        public void ResolveWithAndWithoutAutomaticCode()
+        {
+            var rr = Start(Alice, "TradeReviewRecordResultApplet", 1010);
+            Result(rr, "ebReviewResult", "AUTORES");
+            AppletHost.Invoke(rr, "OnRecordResultSave", "Save");
+            Assert.Equal("~/TradeReviewRecordResult.aspx", Page(rr));
+            Assert.Contains("The review result was recorded.", Messages(rr));
+            var p = Load<ReviewProblem>(2005);
+            Assert.Equal(("AUTO", "ALICE"), (p.Resolution.Code, p.ResolvedBy.EmployeeID));
+
+            rr = Start(Alice, "TradeReviewRecordResultApplet", 1001);
+            Result(rr, "ebReviewResult", "RESOLVE");
+            AppletHost.Invoke(rr, "OnRecordResultSave", "Save");
+            Assert.Equal("~/TradeReviewResolveInfo.aspx", Page(rr));
+            Assert.Equal("", Load<ReviewProblem>(2001).Resolution.Code.Trim());
+            AppletHost.SetControlValue(rr, "EBResolution", "WAIV", "ReviewProblem.Resolution.Code");
+            AppletHost.Invoke(rr, "OnResolveOkay");
+            Assert.Equal("RESOLVE", Load<Review>(1001).ReviewResult.Code);
+            Assert.Equal(new[] { "WAIV", "WAIV" }, new[] { 2001, 2002 }.Select(k => Load<ReviewProblem>(k).Resolution.Code));
+        }
+
+        /// <summary>The group records only the reviews whose type allows the code and whose rights the user holds, and reports the others.</summary>
+        [Fact]
+        public void GroupReportsRefusedReviews()
+        {
+            var g = Start(Alice, "TradeReviewRecordResultGroupApplet", new[] { 1001, 1002 });
+            Result(g, "ebRevResult", "FAIL");
+            AppletHost.Invoke(g, "OnRecordResultSave");
+            Assert.Equal(("FAIL", ""), (Load<Review>(1001).ReviewResult.Code, Load<Review>(1002).ReviewResult.Code.Trim()));
+            Assert.Contains(Messages(g), m => m.Contains("do not allow result code (FAIL)") && m.Contains("Review# 1002"));
+
+            g = Start(Bob, "TradeReviewRecordResultGroupApplet", new[] { 1004, 1005 });
+            Result(g, "ebRevResult", "PASS");
+            AppletHost.Invoke(g, "OnRecordResultSave");
+            Assert.Equal(("PASS", ""), (Load<Review>(1004).ReviewResult.Code, Load<Review>(1005).ReviewResult.Code.Trim()));
+            Assert.Contains("You have no right to record results on review(s) 1005.", Messages(g));
+        }
+
+        /// <summary>D: Resolve Problems needs a selection; the resolution entered is stored and the problem grid drops the resolved problem.</summary>
+        [Fact]
+        public void GroupResolvesSelectedProblemsAndRefreshesGrid()
+        {
+            var g = Start(Alice, "TradeReviewRecordResultGroupApplet", new[] { 1001, 1002 });
+            AppletHost.InitialLoad(g);
+            var grid = Grid("uccSwap_c_gReviewProblems", "ReviewProblemKey", 2001, 2002);
+            AppletHost.SetControlValue(g, grid.ID, grid);
+            AppletHost.Invoke(g, "OnClickResolveProblems");
+            Assert.Contains(g.Commands.OfType<CmdSetValidationMsg>(), m => m.ControlId == grid.ID && m.Message == "Select at least one row.");
+
+            Select(grid, 2001);
+            AppletHost.Invoke(g, "OnClickResolveProblems");
+            var d = Assert.IsType<TradeResolveReviewProblemApplet>(g.Children.Single());
+            AppletHost.SetControlValue(d, "ebResolveCode", "WAIV", "ReviewProblem.Resolution.Code");
+            AppletHost.SetControlValue(d, "ebResolvedBy", "BOB", "ReviewProblem.ResolvedBy.EmployeeID");
+            AppletHost.Invoke(d, "OnClickSave");
+
+            Assert.Empty(g.Children);
+            var p = Load<ReviewProblem>(2001);
+            Assert.Equal(("WAIV", "BOB"), (p.Resolution.Code, p.ResolvedBy.EmployeeID));
+            Assert.Equal(new[] { 2002 }, ((ReviewProblemCollection)g.CompList.GetByID("ReviewProblems")).Select(x => x.ReviewProblemKey));
+        }
+
+        /// <summary>The bulk update replaces the filled fields, keeps the blank ones and appends comments after a double break.</summary>
+        [Fact]
+        public void BulkUpdateReplacesFilledFieldsAndAppendsComments()
+        {
+            var g = Start(Alice, "TradeReviewRecordResultGroupApplet", new[] { 1001 });
+            var grid = Grid("uccSwap_c_gReviewProblems", "ReviewProblemKey", 2001, 2003);
+            Select(grid, 2001, 2003);
+            AppletHost.SetControlValue(g, grid.ID, grid);
+            AppletHost.Invoke(g, "UpdateReviewProblemsResolutionStatus", DateTime.MinValue, "WAIV", "BOB", "", "Checked again");
+
+            var p = Load<ReviewProblem>(2003);
+            Assert.Equal(("WAIV", "BOB", new DateTime(2026, 12, 3, 14, 0, 0), "1", "Replaced with a smaller sign.<br><br>Checked again"),
+                (p.Resolution.Code, p.ResolvedBy.EmployeeID, p.ResolutionDate, p.ResolutionVersion, p.Comments));
+            p = Load<ReviewProblem>(2001);
+            Assert.Equal(("WAIV", "BOB", "Checked again"), (p.Resolution.Code, p.ResolvedBy.EmployeeID, p.Comments));
         }
     }
 }

@@ -47,6 +47,7 @@ namespace Welririx.UI.Web.Controls
         public bool MultiSelect { get; set; } = true;
         public bool CanDelete { get; set; } = true;
         public bool CanAdd { get; set; } = true;
+        internal bool ViewDenied { get; set; }
         public List<GridColumn> Columns { get; } = new List<GridColumn>();
         public GridRowCollection Rows { get; } = new GridRowCollection();
         /// <summary>The keys the last delete was asked for.</summary>
@@ -177,9 +178,10 @@ namespace Welririx.UI.Web.Controls
         public bool AllowDelete { get; set; }
         public bool UseBindForId { get; set; }
         public string SortColumn { get; set; }
-        public int ViewAccessID { get; set; }
-        public int DeleteAccessID { get; set; }
-        public int AddAccessID { get; set; }
+        /// <summary>Access ids (0 allows, -1 denies), kept in the state so that they last over later posts.</summary>
+        public int ViewAccessID { get => State.ViewDenied ? -1 : 0; set => State.ViewDenied = value == -1; }
+        public int DeleteAccessID { get => State.CanDelete ? 0 : -1; set => State.CanDelete = value != -1; }
+        public int AddAccessID { get => State.CanAdd ? 0 : -1; set => State.CanAdd = value != -1; }
         public List<GridColumn> Columns { get; } = new List<GridColumn>();
 
         GridState state;
@@ -246,7 +248,7 @@ namespace Welririx.UI.Web.Controls
         {
             var s = State;
             w.Write("<div id=\"" + UniqueID.Replace('$', '_') + "_Outer\">");
-            if (ViewAccessID == -1) { w.Write("</div>"); return; }
+            if (s.ViewDenied) { w.Write("</div>"); return; }
             var cols = s.Columns.Select((c, i) => new { c, i }).Where(x => !x.c.HideAlways).ToList();
             w.Write("<table border=\"1\" cellspacing=\"0\" cellpadding=\"3\"><tr><th></th>");
             foreach (var x in cols) w.Write("<th>" + Html.Enc(x.c.Header) + "</th>");
@@ -269,7 +271,7 @@ namespace Welririx.UI.Web.Controls
                 w.Write("</tr>");
             }
             w.Write("</table><input type=\"hidden\" name=\"" + UniqueID + "$p\" value=\"1\"/>");
-            if (AllowDelete && s.CanDelete && DeleteAccessID != -1) Html.Act(w, this, "del", "Delete selected");
+            if (AllowDelete && s.CanDelete) Html.Act(w, this, "del", "Delete selected");
             (Page as Page)?.RenderValidation(w, this);
             w.Write("</div>");
         }
