@@ -308,8 +308,10 @@ namespace Welririx.CDR.TradeLicense
                                 tempType.LicenseType.LicenseTypeKey = oReview.TradeLicense.LicenseType.LicenseTypeKey;
                                 // The lookup key is the review type code plus the license's type
                                 // key, the same pair the query above filtered on, so one match
-                                // here yields the single description found.
+                                // here yields the single description found, and its key for the
+                                // filter-code check.
                                 tempType.Load();
+                                oReview.ReviewType.ReviewTypeKey = tempType.ReviewTypeKey;
                                 result += SetControlValueContaining("ebReviewDescription", tempType.Description);
                             }
                         }

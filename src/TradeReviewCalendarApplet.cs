@@ -71,10 +71,9 @@ namespace Welririx.CDR.TradeLicense
 				rslt += oReviews.Load(oOperatives);
 				if (rslt.IsSuccess && oReviews.Count > 0)
 				{
-					// The end is exclusive, so the day of EndRange itself never gets a summary
-					// item. For example, Begin 1st and End 31st gives items for days 1 to 30. The
+					// Every day from BeginRange to EndRange, both included, as the query above. The
 					// count scans every loaded review for each day.
-					for (DateTime calDate = oItems.BeginRange; calDate < oItems.EndRange; calDate = calDate.AddDays(1))
+					for (DateTime calDate = oItems.BeginRange; calDate <= oItems.EndRange; calDate = calDate.AddDays(1))
 					{
 						int recsInDay = 0;
 						foreach(IReview oReview in oReviews)

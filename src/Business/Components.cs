@@ -45,9 +45,12 @@ namespace Welririx.CDR.TradeLicense
         /// 3885004); sets issue time, type number and assignment, and records a result entered with it.</summary>
         public Result AddReview(IReview review)
         {
+            var rev = (Review)review;
+            // Started without a key, the license is the one the review names (the user may change it between tries).
+            string number = rev.TradeLicense.LicenseNumber;
+            if (!string.IsNullOrWhiteSpace(number) && number.Trim() != (LicenseNumber ?? "").Trim()) { LicenseNumber = number; TradeLicenseKey = 0; }
             Result r = EnsureLoaded();
             if (r.HasFailed) return r;
-            var rev = (Review)review;
             IReviewType type = rev.ReviewType;
             int licType = LicenseType.LicenseTypeKey;
             type.LicenseType.LicenseTypeKey = licType;

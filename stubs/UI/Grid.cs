@@ -48,6 +48,7 @@ namespace Welririx.UI.Web.Controls
         public bool CanDelete { get; set; } = true;
         public bool CanAdd { get; set; } = true;
         internal bool ViewDenied { get; set; }
+        internal string SortColumn { get; set; }
         public List<GridColumn> Columns { get; } = new List<GridColumn>();
         public GridRowCollection Rows { get; } = new GridRowCollection();
         /// <summary>The keys the last delete was asked for.</summary>
@@ -177,7 +178,8 @@ namespace Welririx.UI.Web.Controls
         public bool MultiSelect { get; set; }
         public bool AllowDelete { get; set; }
         public bool UseBindForId { get; set; }
-        public string SortColumn { get; set; }
+        /// <summary>Rows show sorted by this column (kept in the state, so the order lasts over later posts).</summary>
+        public string SortColumn { get => State.SortColumn; set => State.SortColumn = value; }
         /// <summary>Access ids (0 allows, -1 denies), kept in the state so that they last over later posts.</summary>
         public int ViewAccessID { get => State.ViewDenied ? -1 : 0; set => State.ViewDenied = value == -1; }
         public int DeleteAccessID { get => State.CanDelete ? 0 : -1; set => State.CanDelete = value != -1; }
@@ -253,7 +255,7 @@ namespace Welririx.UI.Web.Controls
             w.Write("<table border=\"1\" cellspacing=\"0\" cellpadding=\"3\"><tr><th></th>");
             foreach (var x in cols) w.Write("<th>" + Html.Enc(x.c.Header) + "</th>");
             w.Write("</tr>");
-            int sort = s.Columns.FindIndex(c => c.ID == SortColumn);
+            int sort = s.Columns.FindIndex(c => c.ID == s.SortColumn);
             var rows = s.Rows.Select((r, i) => new { r, i });
             if (sort >= 0) rows = rows.OrderBy(x => x.r.Cells[sort].Value as IComparable);
             foreach (var x in rows)

@@ -122,6 +122,7 @@ namespace Welririx.UI.Web.Host
         {
             if (!(CurrentApplet is IToDoList todo)) { CurrentApplet.OpenMessageBox("The applet is not a to-do list."); return; }
             var user = CurrentApplet.CurrentUser;
+            CurrentApplet.SetControlValue("ebReviewer", user.Employee.EmployeeID); // the list opens on the signed-in reviewer
             var p = new StringDictionary();
             Show(todo.OnValidate() + todo.InitializeToDoListGrid(grid, user, p) + todo.SetToDoListGridId(NameOf(grid))
                 + todo.UpdateToDoListGrid(NameOf(grid), grid.State, user, p));
@@ -203,7 +204,7 @@ namespace Welririx.UI.Web.Host
                 + " <label><input type=\"checkbox\" name=\"cal_done\"" + (done ? " checked=\"checked\"" : "") + "/> completed</label>"
                 + " <label><input type=\"checkbox\" name=\"cal_unassigned\"" + (unassigned ? " checked=\"checked\"" : "") + "/> unassigned</label> "
                 + HostHtml.Action("f", "Show") + "</p>");
-            var summary = new SummaryCalendarItemCollection(first, next);
+            var summary = new SummaryCalendarItemCollection(first, next.AddDays(-1)); // the range ends on the month's last day (inclusive)
             Result r = cal.GetSummaryCalendarItems(summary, EmployeeIds, done, unassigned);
             sb.Append("<p>" + HostHtml.Action("d:" + first.AddMonths(-1).ToString("yyyy-MM-dd"), "<") + " <b>" + first.ToString("MMMM yyyy", CultureInfo.InvariantCulture)
                 + "</b> " + HostHtml.Action("d:" + next.ToString("yyyy-MM-dd"), ">") + "</p><table border=\"1\" cellspacing=\"0\" cellpadding=\"3\"><tr>");
