@@ -64,6 +64,7 @@ namespace Welririx.Core.Data
         {
             if (Operator == null) return true;
             object v = ValueOf(component);
+            if (v is DateTime dt && dt == NullDefault.DateTimeDefault) v = null; // an unset date is stored as NULL
             switch (Operator.Value)
             {
                 case ComparisonOperator.IsNull: return v == null;

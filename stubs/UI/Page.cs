@@ -89,7 +89,11 @@ namespace Welririx.UI.Web.Controls
             Register(this);
             try
             {
-                if (IsPost) HandlePost();
+                if (IsPost)
+                {
+                    HandlePost();
+                    if (Host.Topmost == Window) { ApplySticky(); FillCurrentTabs(); } // a tab made current (SetCurrentTab) gets filled
+                }
                 else if (!Window.Loaded)
                 {
                     Window.Loaded = true;
