@@ -6,6 +6,7 @@
 <w:EditBox ID="ebBusinessName" runat="server" Label="Business" Bind="TradeLicense.BusinessName" ReadOnly="true" />
 <w:EditBox ID="ebLicenseType" runat="server" Label="License Type" Bind="TradeLicense.LicenseType.LicenseType" ReadOnly="true" />
 <w:EditBox ID="ebStatus" runat="server" Label="Status" Bind="TradeLicense.TradeStatus.Code" ReadOnly="true" />
+<w:EditBox ID="ebProcessState" runat="server" Label="Process State" Bind="TradeLicense.ProcessState.Description" ReadOnly="true" />
 <w:Grid ID="gDetails" runat="server" Bind="TradeLicense.Details" KeyColumn="gcDetailKey">
   <w:GridColumn ID="gcDetailKey" runat="server" Header="" Bind="LicenseDetail.LicenseDetailKey" HideAlways="true" />
   <w:GridColumn ID="gcDetailType" runat="server" Header="Detail" Bind="LicenseDetail.LicenseDetailType.Description" />
