@@ -29,8 +29,6 @@ namespace Welririx.CDR.TradeLicense.Tests
             foreach (var row in gs.Rows) row.Selected = keys.Contains(Converter.CastToInt(row.Key));
         }
 
-        static int[] Keys(GridState gs) => gs.Rows.Select(r => Converter.CastToInt(r.Key)).ToArray();
-
         static List<string> Messages(VisualApplet a) =>
             a.Commands.OfType<CmdShowMessageBox>().Concat(a.Host.Messages).Select(m => m.Message).ToList();
 

@@ -1,9 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
+using Welririx.UI.Web.Controls;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -24,6 +26,9 @@ namespace Welririx.CDR.TradeLicense.Tests
 
         protected static AccessUser Alice => AccessUser.Load("ALICE");
         protected static AccessUser Bob => AccessUser.Load("BOB");
+
+        /// <summary>The keys of a grid's rows, in order.</summary>
+        protected static int[] Keys(GridState gs) => gs.Rows.Select(r => Converter.CastToInt(r.Key)).ToArray();
 
         /// <summary>A stored component, loaded by its key.</summary>
         protected static T Load<T>(object key) where T : BusinessComponent, new()

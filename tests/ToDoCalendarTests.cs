@@ -17,8 +17,6 @@ namespace Welririx.CDR.TradeLicense.Tests
         const string Ns = "Welririx.CDR.TradeLicense.";
         static readonly DateTime Dec1 = new DateTime(2026, 12, 1), Dec31 = new DateTime(2026, 12, 31);
 
-        static int[] Keys(GridState gs) => gs.Rows.Select(r => Converter.CastToInt(r.Key)).ToArray();
-
         /// <summary>Opens the to-do list as its host page does; the grid state is registered under "gToDo".</summary>
         static VisualApplet ToDo(IAccessUser user, out Grid grid)
         {
