@@ -85,6 +85,8 @@ namespace Welririx.Core.Business
                 if (s2.Length == 0) return Activator.CreateInstance(t);
                 if (t == typeof(DateTime)) return DateTime.Parse(s2, CultureInfo.InvariantCulture);
                 if (t == typeof(bool)) return s2 == "1" || bool.Parse(s2);
+                if (t == typeof(decimal) || t == typeof(double) || t == typeof(float))   // a plain number: no thousands separators
+                    v = decimal.Parse(s2, NumberStyles.Number & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
             }
             if (v is Enum) v = Convert.ToInt64(v);
             return Convert.ChangeType(v, t, CultureInfo.InvariantCulture);
@@ -136,7 +138,14 @@ namespace Welririx.Core.Business
         public virtual Result LoadByKey()
         {
             var rec = DataStore.Find(StoreName, Meta.Key.Name, KeyText);
-            if (rec == null) return Result.NoDataFound;
+            if (rec == null)
+            {
+                // Nothing of an earlier record stays; the key asked for does.
+                object key = PrimaryKey;
+                Clear();
+                PrimaryKey = key;
+                return Result.NoDataFound;
+            }
             Fill(rec);
             return LoadCollections();
         }

@@ -25,6 +25,8 @@ namespace Welririx.UI.Web
         public int Height { get; }
         /// <summary>InitialLoad has run for this window.</summary>
         public bool Loaded { get; internal set; }
+        /// <summary>What the code left on the window's controls (decorated name → state; see Page.Keep).</summary>
+        internal readonly Dictionary<string, string> Kept = new Dictionary<string, string>();
 
         internal AppletWindow(VisualApplet applet, string url, bool modal, string title, int width, int height)
         {

@@ -7,6 +7,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Welririx.Core;
+using Welririx.Core.Business;
 
 namespace Welririx.UI.Web.Controls
 {
@@ -258,7 +259,7 @@ namespace Welririx.UI.Web.Controls
         void IClickable.Click(Page page, string arg) => page.ClickTab(this);
     }
 
-    /// <summary>Attachments of a record; access ids 0 allow, -1 deny (CanView/CanDelete/CanAdd likewise).</summary>
+    /// <summary>Attachments of a record, shown by their FileName; access ids 0 allow, -1 deny (CanView/CanDelete/CanAdd likewise).</summary>
     [ParseChildren(false)]
     public class AttachmentsCtl : WebControl
     {
@@ -280,7 +281,7 @@ namespace Welririx.UI.Web.Controls
             if (ViewAccessId == -1) return;
             var items = ((Page as Page)?.CurrentApplet?.ReadBind(Bind) as IEnumerable)?.Cast<object>().ToList();
             w.Write("<fieldset><legend>Attachments</legend>" + (items == null || items.Count == 0 ? "none"
-                : string.Join(", ", items.Select(i => Html.Enc(Format.Text(i))))) + "</fieldset>");
+                : string.Join(", ", items.Select(i => Html.Enc(Format.Text(BusinessComponent.Evaluate(i, new[] { "FileName" }) ?? i))))) + "</fieldset>");
         }
     }
 

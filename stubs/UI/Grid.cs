@@ -169,7 +169,8 @@ namespace Welririx.UI.Web.Controls
     }
 
     /// <summary>A grid: Bind (a CompList id or path of a collection), GridColumn children, a checkbox (radio when
-    /// not MultiSelect) per row, zoom cells, and a delete button when AllowDelete.</summary>
+    /// not MultiSelect) per row, zoom cells, a delete button when AllowDelete, and an add button calling the applet
+    /// method AddMethod; the buttons show, and act, only where their access id allows.</summary>
     [ParseChildren(false)]
     public class Grid : Control, IValueControl, IClickable
     {
@@ -177,6 +178,7 @@ namespace Welririx.UI.Web.Controls
         public string KeyColumn { get; set; }
         public bool MultiSelect { get; set; }
         public bool AllowDelete { get; set; }
+        public string AddMethod { get; set; }
         public bool UseBindForId { get; set; }
         /// <summary>Rows show sorted by this column (kept in the state, so the order lasts over later posts).</summary>
         public string SortColumn { get => State.SortColumn; set => State.SortColumn = value; }
@@ -234,6 +236,11 @@ namespace Welririx.UI.Web.Controls
                 page.RunDelete(name, s, Bind);
                 return;
             }
+            if (arg == "add")
+            {
+                if (s.CanAdd) page.Run(name, AddMethod, null);
+                return;
+            }
             var rc = arg.TrimStart('z').Split(':');
             var row = s.Rows[int.Parse(rc[0])];
             var col = s.Columns[int.Parse(rc[1])];
@@ -274,6 +281,7 @@ namespace Welririx.UI.Web.Controls
             }
             w.Write("</table><input type=\"hidden\" name=\"" + UniqueID + "$p\" value=\"1\"/>");
             if (AllowDelete && s.CanDelete) Html.Act(w, this, "del", "Delete selected");
+            if (!string.IsNullOrEmpty(AddMethod) && s.CanAdd) Html.Act(w, this, "add", "Add");
             (Page as Page)?.RenderValidation(w, this);
             w.Write("</div>");
         }

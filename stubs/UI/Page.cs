@@ -6,6 +6,7 @@ using System.Text;
 using System.Web;
 using System.Web.SessionState;
 using System.Web.UI;
+using System.Web.UI.WebControls;
 using Welririx.Core;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
@@ -29,6 +30,8 @@ namespace Welririx.UI.Web.Controls
         readonly Dictionary<string, Control> named = new Dictionary<string, Control>();
         readonly List<KeyValuePair<string, bool>> messages = new List<KeyValuePair<string, bool>>();
         readonly Dictionary<string, List<string>> validation = new Dictionary<string, List<string>>();
+        /// <summary>The state of each control as its markup built it (see Restore).</summary>
+        readonly Dictionary<string, string> markup = new Dictionary<string, string>();
 
         bool IsPost => Request.HttpMethod == "POST";
 
@@ -65,6 +68,8 @@ namespace Welririx.UI.Web.Controls
             a.Enter();
             BuildContent();
             LoadContents(this);
+            if (!Window.Loaded) Window.Kept.Clear();
+            Restore();
         }
 
         /// <summary>The InitView arguments when the page starts its applet: the query's "key" values.</summary>
@@ -166,6 +171,7 @@ namespace Welririx.UI.Web.Controls
 
         protected override void OnUnload(EventArgs e)
         {
+            if (CurrentApplet != null && Window != null) Keep();
             if (CurrentApplet?.VContext.Page == this) CurrentApplet.VContext.Page = null;
             base.OnUnload(e);
         }
@@ -324,6 +330,7 @@ namespace Welririx.UI.Web.Controls
             var uc = Load(page, ascx);
             LoadContents(uc);
             Register(uc);
+            Restore();
             return CurrentApplet.RunInitialLoad(tabId);
         }
 
@@ -333,7 +340,52 @@ namespace Welririx.UI.Web.Controls
             var uc = Load(ucc, ascx);
             LoadContents(uc);
             Register(uc);
+            Restore();
             return Result.Success;
+        }
+
+        /// <summary>As view state does: a control first seen in this request notes its markup state, then takes
+        /// the state that the code left on it in an earlier request of the window.</summary>
+        void Restore()
+        {
+            foreach (var p in OwnStates(this, new List<KeyValuePair<Control, string>>()))
+            {
+                string name = NameOf(p.Key);
+                if (markup.ContainsKey(name)) continue;
+                markup[name] = p.Value;
+                if (Window.Kept.TryGetValue(name, out string s))
+                {
+                    string[] v = s.Split('|');
+                    p.Key.Visible = v[0] == "True";
+                    if (p.Key is WebControl w) w.Enabled = v[1] == "True";
+                    if (p.Key is TextBox t) t.ReadOnly = v[2] == "True";
+                }
+            }
+        }
+
+        /// <summary>Keeps for the window's later requests the state of each control that differs from its markup.</summary>
+        void Keep()
+        {
+            foreach (var p in OwnStates(this, new List<KeyValuePair<Control, string>>()))
+            {
+                string name = NameOf(p.Key);
+                if (markup.TryGetValue(name, out string m) && m != p.Value) Window.Kept[name] = p.Value;
+                else Window.Kept.Remove(name);
+            }
+        }
+
+        /// <summary>The controls with an ID under root and their own Visible (not their parents'), Enabled, ReadOnly.</summary>
+        static List<KeyValuePair<Control, string>> OwnStates(Control root, List<KeyValuePair<Control, string>> list)
+        {
+            foreach (Control c in root.Controls)
+            {
+                bool visible = c.Visible;
+                if (!string.IsNullOrEmpty(c.ID)) list.Add(new KeyValuePair<Control, string>(c, visible + "|" + (c as WebControl)?.Enabled + "|" + (c as TextBox)?.ReadOnly));
+                if (!visible) c.Visible = true;
+                OwnStates(c, list);
+                if (!visible) c.Visible = false;
+            }
+            return list;
         }
 
         void ApplySticky() { foreach (var c in CurrentApplet.Sticky.ToList()) c.Apply(this); }
