@@ -136,9 +136,9 @@ namespace Welririx.CDR.TradeLicense
 
             this.ClearStateValue("InitialAPNo");
 
-            // The time box is looked up again on the first load and kept in state, so that later
-            // requests use the same control for messages.
-            ebActualTime = FindControl<EditBox>("ebReviewActualTime");
+            // The time box is looked up on the first load of the window that has it (the create page,
+            // not the re-review modal) and kept in state, so that later requests place messages beside it.
+            ebActualTime = FindControl<EditBox>("ebReviewActualTime") ?? ebActualTime;
             this.SaveStateValue("ebActualTime", (EditBox)ebActualTime);
 
             //return rslt

@@ -117,15 +117,19 @@ namespace Welririx.CDR.TradeLicense.Tests
             Assert.False(Stored(1011));
         }
 
-        /// <summary>A re-review result opens the modal; Cancel closes it, OK stores the review and schedules a new open review of the license.</summary>
+        /// <summary>A re-review result opens the modal; Cancel closes it (the time box keeps its messages), OK stores the review and
+        /// schedules a new open review of the license.</summary>
         [Fact]
         public void CreateReview_ReReviewModalSchedulesNextReview()
         {
             var a = Start(Alice);
             Save(a, "TL-2026-0101", "ZONING", "REREV");
             Assert.Equal("~/TradeReReview.aspx", AppletHost.TopWindow(a).Url);
+            AppletHost.InitialLoad(a);
             AppletHost.Invoke(a, "OnCancelClick");
             Assert.Equal("~/CreateTradeReview.aspx", AppletHost.TopWindow(a).Url);
+            Save(a, "TL-2026-0101", "ZONING", "REREV", "-1");
+            Assert.Equal("The actual time may not be negative.", Message(a, "ebReviewActualTime"));
             Assert.False(Stored(1011));
 
             Save(a, "TL-2026-0101", "ZONING", "REREV");

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
-using Welririx.Search;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Xunit;
@@ -43,12 +42,20 @@ namespace Welririx.CDR.TradeLicense.Tests
             gs.Columns[0].ID = "gcReviewKey";
             gs.KeyColumn = "gcReviewKey";
             AppletHost.SetControlValue(s, gs.ID, gs);
-            s.VContext.ControlValues[((SearchApplet)s).EditBoxGridName] = gs.ID;
-            AppletHost.Invoke(s, "PerformSearch");
+            s.Registry[gs.ID].Kind = "Grid";
+            AppletHost.InitialLoad(s);
+            Reviewer(s, "ALICE");
             return s;
         }
 
-        /// <summary>A: the search lists the user's open reviews; one selected opens the single job, whose Save &amp; Close refreshes the search.</summary>
+        /// <summary>Types into the search's Reviewer box.</summary>
+        static void Reviewer(VisualApplet s, string employee)
+        {
+            AppletHost.SetControlValue(s, "s_ebReviewer", employee, "Review.AssignedTo.EmployeeID");
+            s.Registry["s_ebReviewer"].Kind = "EditBox";
+        }
+
+        /// <summary>A: the search first lists the user's open reviews; one selected opens the single job, whose Save &amp; Close refreshes the search; the Reviewer box searches another's.</summary>
         [Fact]
         public void SearchRecordsOneReviewAndRefreshes()
         {
@@ -69,6 +76,11 @@ namespace Welririx.CDR.TradeLicense.Tests
             var review = Load<Review>(1001);
             Assert.Equal("PASS", review.ReviewResult.Code);
             Assert.Equal("ALICE", review.ResultBy.EmployeeID);
+
+            // A search uses the criteria in place of the opening filter.
+            Reviewer(s, "BOB");
+            AppletHost.Invoke(s, "PerformSearch");
+            Assert.Equal(new[] { 1004, 1005 }, Keys(gs));
         }
 
         /// <summary>B: a zoomed viewer (key, true) opens the record-result job (the int[] slip), and Save &amp; Close refreshes the viewer.</summary>
@@ -152,7 +164,8 @@ namespace Welririx.CDR.TradeLicense.Tests
                 .Select(r => (r.TradeLicense.TradeLicenseKey, r.ReviewType.ReviewTypeKey)));
         }
 
-        /// <summary>A resolve result with an automatic code resolves the open problems at once; without one it asks in the modal.</summary>
+        /// <summary>A resolve result with an automatic code resolves the open problems at once; without one (chosen from the
+        /// codes that start with what was typed) it asks in the modal.</summary>
         [Fact]
         public void ResolveWithAndWithoutAutomaticCode()
         {
@@ -165,6 +178,11 @@ namespace Welririx.CDR.TradeLicense.Tests
             Assert.Equal(("AUTO", "ALICE"), (p.Resolution.Code, p.ResolvedBy.EmployeeID));
 
             rr = Start(Alice, "TradeReviewRecordResultApplet", 1001);
+            Result(rr, "ebReviewResult", "RE");
+            AppletHost.Invoke(rr, "OnResultCodePopup");
+            var popup = rr.Children.Single();
+            Assert.Equal(new[] { "REREV", "RESOLVE" }, ((ReviewResultCollection)popup.CompList.GetByID("List")).Select(c => c.Code));
+            AppletHost.Invoke(popup, "OnSelect");
             Result(rr, "ebReviewResult", "RESOLVE");
             AppletHost.Invoke(rr, "OnRecordResultSave", "Save");
             Assert.Equal("~/TradeReviewResolveInfo.aspx", Page(rr));
@@ -175,11 +193,19 @@ namespace Welririx.CDR.TradeLicense.Tests
             Assert.Equal(new[] { "WAIV", "WAIV" }, new[] { 2001, 2002 }.Select(k => Load<ReviewProblem>(k).Resolution.Code));
         }
 
-        /// <summary>The group records only the reviews whose type allows the code and whose rights the user holds, and reports the others.</summary>
+        /// <summary>The group records only the reviews whose type allows the code as typed (a code not found keeps nothing of
+        /// the one before) and whose rights the user holds, and reports the others.</summary>
         [Fact]
         public void GroupReportsRefusedReviews()
         {
             var g = Start(Alice, "TradeReviewRecordResultGroupApplet", new[] { 1001, 1002 });
+            Result(g, "ebRevResult", "REREV");
+            Result(g, "ebRevResult", " PASS");
+            AppletHost.Invoke(g, "OnRecordResultSave");
+            Assert.Contains(Messages(g), m => m.Contains("do not allow result code ( PASS)"));
+            Assert.Equal(("", ""), (Load<Review>(1001).ReviewResult.Code.Trim(), Load<Review>(1002).ReviewResult.Code.Trim()));
+
+            g = Start(Alice, "TradeReviewRecordResultGroupApplet", new[] { 1001, 1002 });
             Result(g, "ebRevResult", "FAIL");
             AppletHost.Invoke(g, "OnRecordResultSave");
             Assert.Equal(("FAIL", ""), (Load<Review>(1001).ReviewResult.Code, Load<Review>(1002).ReviewResult.Code.Trim()));

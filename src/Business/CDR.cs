@@ -18,11 +18,11 @@ namespace Welririx.CDR
 
     public static class CDRUtils
     {
-        /// <summary>True when code is a known review result and the parent (a review type) has no filter codes of
+        /// <summary>True when code, as given, is a known review result and the parent (a review type) has no filter codes of
         /// the group, or has this one.</summary>
         public static bool ValidateFilterCode(CDRProductFamily family, CDRFilterCodeGroupType group, int parentKey, string code, IAccessUser user)
         {
-            var result = new TradeLicense.ReviewResult { User = user, Code = (code ?? "").Trim() };
+            var result = new TradeLicense.ReviewResult { User = user, Code = code ?? "" };
             Result r = result.LoadByKey();
             if (r.HasFailed || r.IsNoDataFound) return false;
             var codes = new TradeLicense.FilterCodeCollection { User = user };

@@ -64,8 +64,8 @@ namespace Welririx.CDR.TradeLicense
         }
     }
 
-    /// <summary>Gets (filter group, review type key, code); lists the result codes allowed for that review type.
-    /// Returns the chosen code as a plain value (the callers write it into the box that opened the popup).</summary>
+    /// <summary>Gets (filter group, review type key, code); lists the result codes allowed for that review type
+    /// that start with code. Returns the chosen code as a plain value (the callers write it into the box that opened the popup).</summary>
     public class TradeFilterCodePopupApplet : TradePopupApplet
     {
         protected override object[] Values(GridState gs) => new object[] { Convert.ToString(gs.SelectedKey) };
@@ -74,11 +74,12 @@ namespace Welririx.CDR.TradeLicense
         {
             var group = (CDRFilterCodeGroupType)args[0];
             int typeKey = Convert.ToInt32(args[1]);
+            string code = Convert.ToString(args[2]).Trim();
             var all = new ReviewResultCollection { User = CurrentUser };
             all.Load((DBOperativeCollection)null);
             var list = new ReviewResultCollection();
             foreach (ReviewResult r in all)
-                if (!string.IsNullOrWhiteSpace(r.Code) && CDRUtils.ValidateFilterCode(CDRProductFamily.TradeLicense, group, typeKey, r.Code, CurrentUser))
+                if (!string.IsNullOrWhiteSpace(r.Code) && r.Code.StartsWith(code, StringComparison.OrdinalIgnoreCase) && CDRUtils.ValidateFilterCode(CDRProductFamily.TradeLicense, group, typeKey, r.Code, CurrentUser))
                     list.Add(r);
             return Show(list, "TradeFilterCodePopup.aspx");
         }

@@ -13,7 +13,7 @@ namespace Welririx.Search
 {
     /// <summary>Shows a search user control (on the host page Search.aspx) with an opening filter. Its grid is
     /// filled from the criteria controls (Bind = common-ID path: EditBox equal, or like with % or _; SearchRange
-    /// from/to; CheckBox equal to CheckedValue when checked) and the opening filter.</summary>
+    /// from/to; CheckBox equal to CheckedValue when checked) and the opening filter, which alone fills the first list.</summary>
     public class SearchApplet : VisualApplet
     {
         DBOperativeCollection filter;
@@ -40,12 +40,16 @@ namespace Welririx.Search
         protected override Result InitialLoad()
         {
             VContext.ControlValues[EditBoxGridName] = Registry.Values.FirstOrDefault(c => c.Kind == "Grid")?.Name;
-            return searchOnOpen ? PerformSearch() : Result.Success;
+            return searchOnOpen ? Search(filter) : Result.Success;
         }
 
-        public virtual Result PerformSearch() => PerformSearchAddingWhereOps(null);
+        /// <summary>The criteria and the opening filter.</summary>
+        public virtual Result PerformSearch() => Search(filter);
 
-        public Result PerformSearchAddingWhereOps(DBOperativeCollection whereOps)
+        /// <summary>The criteria and whereOps, in place of the opening filter.</summary>
+        public Result PerformSearchAddingWhereOps(DBOperativeCollection whereOps) => Search(whereOps);
+
+        Result Search(DBOperativeCollection whereOps)
         {
             var gs = GetControlValue(VContext.ControlValues[EditBoxGridName] as string) as GridState;
             if (gs == null || gs.Columns.Count == 0) return OpenMessageBox("There is no result grid.");
@@ -54,7 +58,7 @@ namespace Welririx.Search
             var fields = new DBOperativeCollection();
             foreach (string b in binds) fields.Add(new IDOperativeByCommonID(module, b));
             var where = new DBOperativeCollection();
-            foreach (var op in (filter ?? Enumerable.Empty<DBOperative>()).Concat(Criteria(module)).Concat(whereOps ?? Enumerable.Empty<DBOperative>()).ToList())
+            foreach (var op in Criteria(module).Concat(whereOps ?? Enumerable.Empty<DBOperative>()).ToList())
                 where.Add(op);
             var source = new DataSource();
             source.Init(null, CurrentUser?.GetProvider());
