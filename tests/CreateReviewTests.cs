@@ -14,8 +14,8 @@ namespace Welririx.CDR.TradeLicense.Tests
         /// <summary>Starts the applet (with a license number as key, or none) as the page does, first load included.</summary>
         static VisualApplet Start(IAccessUser user, params object[] key)
         {
-            var a = AppletHost.Start(Applet, user, key);
-            AppletHost.InitialLoad(a);
+            var a = Start(Applet, user, key);
+            InitialLoad(a);
             a.SaveStateValue("ebActualTime", new EditBox { ID = "ebReviewActualTime" });
             return a;
         }
@@ -23,15 +23,15 @@ namespace Welririx.CDR.TradeLicense.Tests
         /// <summary>Posts the form's values and presses Save.</summary>
         static Welririx.Core.Result Save(VisualApplet a, string license, string type, string result = "", string time = "1", string assignee = "BOB")
         {
-            if (license != null) AppletHost.SetControlValue(a, "ebLicenseNumber", license, "Review.TradeLicense.LicenseNumber");
-            AppletHost.SetControlValue(a, "ebReviewType", type, "Review.ReviewType.Code");
-            AppletHost.SetControlValue(a, "ebReviewDescription", a.GetControlValue("ebReviewDescription") ?? "", "Review.ReviewType.Description");
-            AppletHost.SetControlValue(a, "ebAssignedTo", assignee, "Review.AssignedTo.EmployeeID");
-            AppletHost.SetControlValue(a, "ebDueDate", "2026-12-20", "Review.DueDate");
-            AppletHost.SetControlValue(a, "ebReviewResult", result, "Review.ReviewResult.Code");
-            AppletHost.SetControlValue(a, "ebReviewActualTime", time, "Review.ActualTime");
+            if (license != null) SetControlValue(a, "ebLicenseNumber", license, "Review.TradeLicense.LicenseNumber");
+            SetControlValue(a, "ebReviewType", type, "Review.ReviewType.Code");
+            SetControlValue(a, "ebReviewDescription", a.GetControlValue("ebReviewDescription") ?? "", "Review.ReviewType.Description");
+            SetControlValue(a, "ebAssignedTo", assignee, "Review.AssignedTo.EmployeeID");
+            SetControlValue(a, "ebDueDate", "2026-12-20", "Review.DueDate");
+            SetControlValue(a, "ebReviewResult", result, "Review.ReviewResult.Code");
+            SetControlValue(a, "ebReviewActualTime", time, "Review.ActualTime");
             a.VContext.SourceID = "btnSave";
-            return AppletHost.Invoke(a, "SaveTradeReview");
+            return Invoke(a, "SaveTradeReview");
         }
 
         static string Message(VisualApplet a, string box) => a.Commands.OfType<CmdSetValidationMsg>().LastOrDefault(m => m.ControlId == box)?.Message;
@@ -54,7 +54,7 @@ namespace Welririx.CDR.TradeLicense.Tests
             Assert.True((DateTime.Now - r.IssuedDateTime).TotalMinutes < 1);
             var status = a.Host.Applets.OfType<TradeLicenseStatusApplet>().Single();
             Assert.Equal("Successfully created Review #1011", status.GetControlValue("ebMessage"));
-            Assert.Equal("~/TradeReviewViewer.aspx", AppletHost.TopWindow(status).Url);
+            Assert.Equal("~/TradeReviewViewer.aspx", TopWindow(status).Url);
         }
 
         /// <summary>Several matching types open the type popup; the chosen row fills the type and description boxes and the type key.</summary>
@@ -71,8 +71,8 @@ namespace Welririx.CDR.TradeLicense.Tests
             gs.Columns.Add(new GridColumn("gcDescription", "", "ReviewType.Description"));
             gs.Columns.Add(new GridColumn("gcReviewTypeKey", "", "ReviewType.ReviewTypeKey"));
             gs.AddRow("FIREFU", "Fire safety follow-up", 24).Selected = true;
-            AppletHost.SetControlValue(popup, "gList", gs);
-            AppletHost.Invoke(popup, "OnSelect");
+            SetControlValue(popup, "gList", gs);
+            Invoke(popup, "OnSelect");
 
             Assert.Equal("FIREFU", a.GetControlValue("ebReviewType"));
             Assert.Equal("Fire safety follow-up", a.GetControlValue("ebReviewDescription"));
@@ -124,18 +124,18 @@ namespace Welririx.CDR.TradeLicense.Tests
         {
             var a = Start(Alice);
             Save(a, "TL-2026-0101", "ZONING", "REREV");
-            Assert.Equal("~/TradeReReview.aspx", AppletHost.TopWindow(a).Url);
-            AppletHost.InitialLoad(a);
-            AppletHost.Invoke(a, "OnCancelClick");
-            Assert.Equal("~/CreateTradeReview.aspx", AppletHost.TopWindow(a).Url);
+            Assert.Equal("~/TradeReReview.aspx", TopWindow(a).Url);
+            InitialLoad(a);
+            Invoke(a, "OnCancelClick");
+            Assert.Equal("~/CreateTradeReview.aspx", TopWindow(a).Url);
             Save(a, "TL-2026-0101", "ZONING", "REREV", "-1");
             Assert.Equal("The actual time may not be negative.", Message(a, "ebReviewActualTime"));
             Assert.False(Stored(1011));
 
             Save(a, "TL-2026-0101", "ZONING", "REREV");
-            AppletHost.SetControlValue(a, "ebDueDate", "2027-01-10", "ReReview.DueDate");
-            AppletHost.SetControlValue(a, "ebAssignedTo", "CAROL", "ReReview.AssignedTo.EmployeeID");
-            Assert.True(AppletHost.Invoke(a, "OnReReviewOkay").IsSuccess);
+            SetControlValue(a, "ebDueDate", "2027-01-10", "ReReview.DueDate");
+            SetControlValue(a, "ebAssignedTo", "CAROL", "ReReview.AssignedTo.EmployeeID");
+            Assert.True(Invoke(a, "OnReReviewOkay").IsSuccess);
 
             Assert.Equal("REREV", Load<Review>(1011).ReviewResult.Code);
             var next = Load<Review>(1012);

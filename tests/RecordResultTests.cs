@@ -13,7 +13,7 @@ namespace Welririx.CDR.TradeLicense.Tests
     {
         const string Ns = "Welririx.CDR.TradeLicense.";
 
-        static VisualApplet Start(IAccessUser user, string applet, params object[] args) => AppletHost.Start(Ns + applet, user, args);
+        static VisualApplet Start(IAccessUser user, string applet, params object[] args) => Start(Ns + applet, user, args);
 
         static GridState Grid(string id, string keyBind, params object[] keys)
         {
@@ -31,9 +31,9 @@ namespace Welririx.CDR.TradeLicense.Tests
         static List<string> Messages(VisualApplet a) =>
             a.Commands.OfType<CmdShowMessageBox>().Concat(a.Host.Messages).Select(m => m.Message).ToList();
 
-        static string Page(VisualApplet a) => AppletHost.TopWindow(a)?.Url;
+        static string Page(VisualApplet a) => TopWindow(a)?.Url;
 
-        static void Result(VisualApplet a, string box, string code) => AppletHost.SetControlValue(a, box, code, "Review.ReviewResult.Code");
+        static void Result(VisualApplet a, string box, string code) => SetControlValue(a, box, code, "Review.ReviewResult.Code");
 
         static VisualApplet Search(out GridState gs)
         {
@@ -41,9 +41,9 @@ namespace Welririx.CDR.TradeLicense.Tests
             gs = Grid("s_gTradeReviews", "Review.ReviewKey");
             gs.Columns[0].ID = "gcReviewKey";
             gs.KeyColumn = "gcReviewKey";
-            AppletHost.SetControlValue(s, gs.ID, gs);
+            SetControlValue(s, gs.ID, gs);
             s.Registry[gs.ID].Kind = "Grid";
-            AppletHost.InitialLoad(s);
+            InitialLoad(s);
             Reviewer(s, "ALICE");
             return s;
         }
@@ -51,7 +51,7 @@ namespace Welririx.CDR.TradeLicense.Tests
         /// <summary>Types into the search's Reviewer box.</summary>
         static void Reviewer(VisualApplet s, string employee)
         {
-            AppletHost.SetControlValue(s, "s_ebReviewer", employee, "Review.AssignedTo.EmployeeID");
+            SetControlValue(s, "s_ebReviewer", employee, "Review.AssignedTo.EmployeeID");
             s.Registry["s_ebReviewer"].Kind = "EditBox";
         }
 
@@ -61,14 +61,14 @@ namespace Welririx.CDR.TradeLicense.Tests
         {
             var s = Search(out GridState gs);
             Assert.Equal(new[] { 1001, 1002, 1007 }, Keys(gs));
-            AppletHost.Invoke(s, "OnRecordResult");
+            Invoke(s, "OnRecordResult");
             Assert.Contains("No reviews are selected in the grid.", Messages(s));
 
             Select(gs, 1001);
-            AppletHost.Invoke(s, "OnRecordResult");
+            Invoke(s, "OnRecordResult");
             var rr = Assert.IsType<TradeReviewRecordResultApplet>(s.Children.Single());
             Result(rr, "ebReviewResult", "PASS");
-            AppletHost.Invoke(rr, "OnClickRecordCodeViolationSaveAndClose");
+            Invoke(rr, "OnClickRecordCodeViolationSaveAndClose");
 
             Assert.Empty(s.Children);
             Assert.Equal(new[] { 1002, 1007 }, Keys(gs));
@@ -79,7 +79,7 @@ namespace Welririx.CDR.TradeLicense.Tests
 
             // A search uses the criteria in place of the opening filter.
             Reviewer(s, "BOB");
-            AppletHost.Invoke(s, "PerformSearch");
+            Invoke(s, "PerformSearch");
             Assert.Equal(new[] { 1004, 1005 }, Keys(gs));
         }
 
@@ -88,13 +88,13 @@ namespace Welririx.CDR.TradeLicense.Tests
         public void ZoomedViewerRecordsResultAndRefreshes()
         {
             var v = Start(Alice, "TradeReviewViewerApplet", 1002, true);
-            AppletHost.Invoke(v, "OnPlanRecordResults");
+            Invoke(v, "OnPlanRecordResults");
             var rr = Assert.IsType<TradeReviewRecordResultApplet>(v.Children.Single());
             Assert.Equal("~/TradeReviewRecordResult.aspx", Page(rr));
             Assert.Empty(Messages(rr));
 
             Result(rr, "ebReviewResult", "PASS");
-            AppletHost.Invoke(rr, "OnClickRecordCodeViolationSaveAndClose");
+            Invoke(rr, "OnClickRecordCodeViolationSaveAndClose");
             Assert.Empty(v.Children);
             Assert.Equal("PASS", ((IReview)v.CompList.GetByID("Review")).ReviewResult.Code);
             Assert.Contains("The review result was recorded.", Messages(v));
@@ -106,13 +106,13 @@ namespace Welririx.CDR.TradeLicense.Tests
         {
             var s = Search(out GridState gs);
             Select(gs, 1001, 1002);
-            AppletHost.Invoke(s, "OnRecordResult");
+            Invoke(s, "OnRecordResult");
             var g = Assert.IsType<TradeReviewRecordResultGroupApplet>(s.Children.Single());
-            AppletHost.InitialLoad(g);
+            InitialLoad(g);
             Assert.Equal(2, ((ReviewProblemCollection)g.CompList.GetByID("ReviewProblems")).Count);
 
             Result(g, "ebRevResult", "PASS");
-            AppletHost.Invoke(g, "OnRecordResultSave");
+            Invoke(g, "OnRecordResultSave");
             Assert.Empty(s.Children);
             Assert.Equal(new[] { 1007 }, Keys(gs));
             Assert.Equal("PASS", Load<Review>(1001).ReviewResult.Code);
@@ -125,7 +125,7 @@ namespace Welririx.CDR.TradeLicense.Tests
         {
             var rr = Start(Alice, "TradeReviewRecordResultApplet", 1002);
             Result(rr, "ebReviewResult", "FAIL");
-            AppletHost.Invoke(rr, "OnClickRecordCodeViolationSaveAndClose");
+            Invoke(rr, "OnClickRecordCodeViolationSaveAndClose");
             var msg = Assert.Single(rr.Commands.OfType<CmdSetValidationMsg>());
             Assert.Equal(("ebReviewResult", "Invalid Review Result"), (msg.ControlId, msg.Message));
             Assert.Equal("~/TradeReviewRecordResult.aspx", Page(rr));
@@ -138,13 +138,13 @@ namespace Welririx.CDR.TradeLicense.Tests
         {
             var rr = Start(Alice, "TradeReviewRecordResultApplet", 1002);
             Result(rr, "ebReviewResult", "REREV");
-            AppletHost.Invoke(rr, "OnRecordResultSave", "Save");
+            Invoke(rr, "OnRecordResultSave", "Save");
             Assert.Equal("~/TradeReReview.aspx", Page(rr));
             Assert.Equal("", Load<Review>(1002).ReviewResult.Code.Trim());
-            AppletHost.SetControlValue(rr, "ebDueDate", "2027-01-10", "ReReview.DueDate");
-            AppletHost.SetControlValue(rr, "ebAssignedTo", "BOB", "ReReview.AssignedTo.EmployeeID");
-            AppletHost.SetControlValue(rr, "ebComments", "Check again", "ReReview.Comments");
-            AppletHost.Invoke(rr, "OnReReviewOkay");
+            SetControlValue(rr, "ebDueDate", "2027-01-10", "ReReview.DueDate");
+            SetControlValue(rr, "ebAssignedTo", "BOB", "ReReview.AssignedTo.EmployeeID");
+            SetControlValue(rr, "ebComments", "Check again", "ReReview.Comments");
+            Invoke(rr, "OnReReviewOkay");
 
             Assert.Equal("~/TradeReviewRecordResult.aspx", Page(rr));
             Assert.Equal("REREV", Load<Review>(1002).ReviewResult.Code);
@@ -155,10 +155,10 @@ namespace Welririx.CDR.TradeLicense.Tests
 
             var g = Start(Alice, "TradeReviewRecordResultGroupApplet", new[] { 1001, 1007 });
             Result(g, "ebRevResult", "REREV");
-            AppletHost.Invoke(g, "OnRecordResultSave");
+            Invoke(g, "OnRecordResultSave");
             Assert.Equal("~/TradeReReview.aspx", Page(g));
-            AppletHost.SetControlValue(g, "ebDueDate", "2027-02-01", "ReReview.DueDate");
-            AppletHost.Invoke(g, "OnReReviewOkay");
+            SetControlValue(g, "ebDueDate", "2027-02-01", "ReReview.DueDate");
+            Invoke(g, "OnReReviewOkay");
             Assert.Equal(new[] { "REREV", "REREV" }, new[] { 1001, 1007 }.Select(k => Load<Review>(k).ReviewResult.Code));
             Assert.Equal(new[] { (101, 21), (103, 22) }, new[] { 1012, 1013 }.Select(k => Load<Review>(k))
                 .Select(r => (r.TradeLicense.TradeLicenseKey, r.ReviewType.ReviewTypeKey)));
@@ -171,7 +171,7 @@ namespace Welririx.CDR.TradeLicense.Tests
         {
             var rr = Start(Alice, "TradeReviewRecordResultApplet", 1010);
             Result(rr, "ebReviewResult", "AUTORES");
-            AppletHost.Invoke(rr, "OnRecordResultSave", "Save");
+            Invoke(rr, "OnRecordResultSave", "Save");
             Assert.Equal("~/TradeReviewRecordResult.aspx", Page(rr));
             Assert.Contains("The review result was recorded.", Messages(rr));
             var p = Load<ReviewProblem>(2005);
@@ -179,16 +179,16 @@ namespace Welririx.CDR.TradeLicense.Tests
 
             rr = Start(Alice, "TradeReviewRecordResultApplet", 1001);
             Result(rr, "ebReviewResult", "RE");
-            AppletHost.Invoke(rr, "OnResultCodePopup");
+            Invoke(rr, "OnResultCodePopup");
             var popup = rr.Children.Single();
             Assert.Equal(new[] { "REREV", "RESOLVE" }, ((ReviewResultCollection)popup.CompList.GetByID("List")).Select(c => c.Code));
-            AppletHost.Invoke(popup, "OnSelect");
+            Invoke(popup, "OnSelect");
             Result(rr, "ebReviewResult", "RESOLVE");
-            AppletHost.Invoke(rr, "OnRecordResultSave", "Save");
+            Invoke(rr, "OnRecordResultSave", "Save");
             Assert.Equal("~/TradeReviewResolveInfo.aspx", Page(rr));
             Assert.Equal("", Load<ReviewProblem>(2001).Resolution.Code.Trim());
-            AppletHost.SetControlValue(rr, "EBResolution", "WAIV", "ReviewProblem.Resolution.Code");
-            AppletHost.Invoke(rr, "OnResolveOkay");
+            SetControlValue(rr, "EBResolution", "WAIV", "ReviewProblem.Resolution.Code");
+            Invoke(rr, "OnResolveOkay");
             Assert.Equal("RESOLVE", Load<Review>(1001).ReviewResult.Code);
             Assert.Equal(new[] { "WAIV", "WAIV" }, new[] { 2001, 2002 }.Select(k => Load<ReviewProblem>(k).Resolution.Code));
         }
@@ -201,19 +201,19 @@ namespace Welririx.CDR.TradeLicense.Tests
             var g = Start(Alice, "TradeReviewRecordResultGroupApplet", new[] { 1001, 1002 });
             Result(g, "ebRevResult", "REREV");
             Result(g, "ebRevResult", " PASS");
-            AppletHost.Invoke(g, "OnRecordResultSave");
+            Invoke(g, "OnRecordResultSave");
             Assert.Contains(Messages(g), m => m.Contains("do not allow result code ( PASS)"));
             Assert.Equal(("", ""), (Load<Review>(1001).ReviewResult.Code.Trim(), Load<Review>(1002).ReviewResult.Code.Trim()));
 
             g = Start(Alice, "TradeReviewRecordResultGroupApplet", new[] { 1001, 1002 });
             Result(g, "ebRevResult", "FAIL");
-            AppletHost.Invoke(g, "OnRecordResultSave");
+            Invoke(g, "OnRecordResultSave");
             Assert.Equal(("FAIL", ""), (Load<Review>(1001).ReviewResult.Code, Load<Review>(1002).ReviewResult.Code.Trim()));
             Assert.Contains(Messages(g), m => m.Contains("do not allow result code (FAIL)") && m.Contains("Review# 1002"));
 
             g = Start(Bob, "TradeReviewRecordResultGroupApplet", new[] { 1004, 1005 });
             Result(g, "ebRevResult", "PASS");
-            AppletHost.Invoke(g, "OnRecordResultSave");
+            Invoke(g, "OnRecordResultSave");
             Assert.Equal(("PASS", ""), (Load<Review>(1004).ReviewResult.Code, Load<Review>(1005).ReviewResult.Code.Trim()));
             Assert.Contains("You have no right to record results on review(s) 1005.", Messages(g));
         }
@@ -223,18 +223,18 @@ namespace Welririx.CDR.TradeLicense.Tests
         public void GroupResolvesSelectedProblemsAndRefreshesGrid()
         {
             var g = Start(Alice, "TradeReviewRecordResultGroupApplet", new[] { 1001, 1002 });
-            AppletHost.InitialLoad(g);
+            InitialLoad(g);
             var grid = Grid("uccSwap_c_gReviewProblems", "ReviewProblemKey", 2001, 2002);
-            AppletHost.SetControlValue(g, grid.ID, grid);
-            AppletHost.Invoke(g, "OnClickResolveProblems");
+            SetControlValue(g, grid.ID, grid);
+            Invoke(g, "OnClickResolveProblems");
             Assert.Contains(g.Commands.OfType<CmdSetValidationMsg>(), m => m.ControlId == grid.ID && m.Message == "Select at least one row.");
 
             Select(grid, 2001);
-            AppletHost.Invoke(g, "OnClickResolveProblems");
+            Invoke(g, "OnClickResolveProblems");
             var d = Assert.IsType<TradeResolveReviewProblemApplet>(g.Children.Single());
-            AppletHost.SetControlValue(d, "ebResolveCode", "WAIV", "ReviewProblem.Resolution.Code");
-            AppletHost.SetControlValue(d, "ebResolvedBy", "BOB", "ReviewProblem.ResolvedBy.EmployeeID");
-            AppletHost.Invoke(d, "OnClickSave");
+            SetControlValue(d, "ebResolveCode", "WAIV", "ReviewProblem.Resolution.Code");
+            SetControlValue(d, "ebResolvedBy", "BOB", "ReviewProblem.ResolvedBy.EmployeeID");
+            Invoke(d, "OnClickSave");
 
             Assert.Empty(g.Children);
             var p = Load<ReviewProblem>(2001);
@@ -249,8 +249,8 @@ namespace Welririx.CDR.TradeLicense.Tests
             var g = Start(Alice, "TradeReviewRecordResultGroupApplet", new[] { 1001 });
             var grid = Grid("uccSwap_c_gReviewProblems", "ReviewProblemKey", 2001, 2003);
             Select(grid, 2001, 2003);
-            AppletHost.SetControlValue(g, grid.ID, grid);
-            AppletHost.Invoke(g, "UpdateReviewProblemsResolutionStatus", DateTime.MinValue, "WAIV", "BOB", "", "Checked again");
+            SetControlValue(g, grid.ID, grid);
+            Invoke(g, "UpdateReviewProblemsResolutionStatus", DateTime.MinValue, "WAIV", "BOB", "", "Checked again");
 
             var p = Load<ReviewProblem>(2003);
             Assert.Equal(("WAIV", "BOB", new DateTime(2026, 12, 3, 14, 0, 0), "1", "Replaced with a smaller sign.<br><br>Checked again"),

@@ -5,6 +5,7 @@ using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
+using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Xunit;
 
@@ -38,5 +39,41 @@ namespace Welririx.CDR.TradeLicense.Tests
             Assert.True(r.IsSuccess && !r.IsNoDataFound, typeof(T).Name + " " + key + " not found");
             return c;
         }
+
+        /// <summary>Starts an applet in a session of its own: create by moniker, SetDefaultValues, InitView by the arguments.</summary>
+        protected static VisualApplet Start(string moniker, IAccessUser user, params object[] args)
+        {
+            AppletHost.Launch(new HostSession(user), moniker, user, null, null, args, null, out VisualApplet a);
+            return a;
+        }
+
+        /// <summary>Calls an applet method by name as a posted button does (state settings, deferred calls).
+        /// Set applet.VContext.SourceID first when the method reads it.</summary>
+        protected static Result Invoke(VisualApplet applet, string method, params object[] args)
+        {
+            applet.Enter();
+            try { return applet.CallByName(method, args) + applet.RunDeferred(); }
+            finally { applet.Leave(); }
+        }
+
+        /// <summary>Runs the applet's InitialLoad as its page's first load does.</summary>
+        protected static Result InitialLoad(VisualApplet applet)
+        {
+            applet.Enter();
+            try { return applet.RunInitialLoad() + applet.RunDeferred(); }
+            finally { applet.Leave(); }
+        }
+
+        /// <summary>Sets a control value as a posted page does (also into the property the control is bound to,
+        /// when a bind is given).</summary>
+        protected static void SetControlValue(VisualApplet applet, string name, object value, string bind = null)
+        {
+            if (!applet.Registry.ContainsKey(name)) applet.Registry[name] = new ControlInfo { Name = name, Bind = bind };
+            applet.VContext.ControlValues[name] = value;
+            if (bind != null && !(value is GridState)) applet.WriteBind(bind, value, name);
+        }
+
+        /// <summary>The window the browser shows for the applet's session.</summary>
+        protected static AppletWindow TopWindow(VisualApplet applet) => applet.Host?.Topmost;
     }
 }

@@ -20,16 +20,16 @@ namespace Welririx.CDR.TradeLicense.Tests
         /// <summary>Opens the to-do list as its host page does; the grid state is registered under "gToDo".</summary>
         static VisualApplet ToDo(IAccessUser user, out Grid grid)
         {
-            var a = AppletHost.Start(Ns + "TradeReviewCheckToDoListApplet", user);
+            var a = Start(Ns + "TradeReviewCheckToDoListApplet", user);
             var todo = (IToDoList)a;
             grid = new Grid { ID = "gToDo" };
-            AppletHost.SetControlValue(a, "gToDo", grid.State);
+            SetControlValue(a, "gToDo", grid.State);
             var p = new StringDictionary();
             Assert.True((todo.InitializeToDoListGrid(grid, user, p) + todo.SetToDoListGridId("gToDo") + todo.UpdateToDoListGrid("gToDo", grid.State, user, p)).IsSuccess);
             return a;
         }
 
-        static ICalendarPopulator Calendar() => (ICalendarPopulator)AppletHost.Start(Ns + "TradeReviewCalendarApplet", Alice);
+        static ICalendarPopulator Calendar() => (ICalendarPopulator)Start(Ns + "TradeReviewCalendarApplet", Alice);
 
         static string[] Month(ICalendarPopulator cal, bool completed, bool unassigned, params string[] employees)
         {
@@ -50,11 +50,11 @@ namespace Welririx.CDR.TradeLicense.Tests
             Assert.Equal(new DateTime(2026, 12, 15), gs.Rows[0].Cells["SUSPDT"].Value);
 
             gs.Rows[0].Selected = true;
-            AppletHost.Invoke(a, "OnRecordResult", "gToDo");
+            Invoke(a, "OnRecordResult", "gToDo");
             var rr = Assert.IsType<TradeReviewRecordResultApplet>(a.Children.Single());
-            Assert.Equal("~/TradeReviewRecordResult.aspx", AppletHost.TopWindow(rr).Url);
-            AppletHost.SetControlValue(rr, "ebReviewResult", "PASS", "Review.ReviewResult.Code");
-            AppletHost.Invoke(rr, "OnClickRecordCodeViolationSaveAndClose");
+            Assert.Equal("~/TradeReviewRecordResult.aspx", TopWindow(rr).Url);
+            SetControlValue(rr, "ebReviewResult", "PASS", "Review.ReviewResult.Code");
+            Invoke(rr, "OnClickRecordCodeViolationSaveAndClose");
 
             Assert.Empty(a.Children);
             Assert.Equal("PASS", Load<Review>(1001).ReviewResult.Code);
@@ -69,18 +69,18 @@ namespace Welririx.CDR.TradeLicense.Tests
             lic.GracePeriodExpireDate = null;
             lic.Update();
             var a = ToDo(Alice, out Grid grid);
-            AppletHost.SetControlValue(a, "ebReviewer", "");
+            SetControlValue(a, "ebReviewer", "");
             a.VContext.SourceID = "ebReviewer";
-            AppletHost.Invoke(a, "ReviewerPopupSearch");
+            Invoke(a, "ReviewerPopupSearch");
             var pop = Assert.IsType<InspectorPopupApplet>(a.Children.Single());
-            AppletHost.SetControlValue(pop, "gInspectors", new GridState("gInspectors"));
-            AppletHost.InitialLoad(pop);
+            SetControlValue(pop, "gInspectors", new GridState("gInspectors"));
+            InitialLoad(pop);
             var gi = (GridState)pop.GetControlValue("gInspectors");
             gi.Rows.Single(r => (string)r.Key == "BOB").Selected = true;
-            AppletHost.Invoke(pop, "OnOk");
+            Invoke(pop, "OnOk");
 
             Assert.Equal("BOB", a.GetControlValue("ebReviewer"));
-            AppletHost.Invoke(a, "ReloadReview");
+            Invoke(a, "ReloadReview");
             Assert.Equal(new[] { 1004, 1005 }, Keys(grid.State));
         }
 
@@ -120,7 +120,7 @@ namespace Welririx.CDR.TradeLicense.Tests
             Assert.Equal(("1001", "Trade Review", "Trade review FIRE", "ALICE", true), (item.Key, item.ItemType, item.Description, item.EmployeeID, item.CanReschedule));
 
             Assert.True(cal.OnZoom("1001").IsSuccess);
-            Assert.Equal("~/TradeReviewViewer.aspx", AppletHost.TopWindow((VisualApplet)cal).Url);
+            Assert.Equal("~/TradeReviewViewer.aspx", TopWindow((VisualApplet)cal).Url);
 
             var moved = new DetailCalendarItemCollection(Dec31, Dec31);
             Assert.True(cal.OnRescheduleItem("1001", "BOB", new DateTime(2026, 12, 31, 14, 30, 0), moved).IsSuccess);

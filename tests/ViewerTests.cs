@@ -20,12 +20,12 @@ namespace Welririx.CDR.TradeLicense.Tests
         [Fact]
         public void ViewReview_EditAndUpdateStoresReview()
         {
-            var v = AppletHost.Start(Viewer, Alice, 1001);
-            Assert.Equal("~/TradeReviewViewer.aspx", AppletHost.TopWindow(v).Url);
-            Assert.True(AppletHost.Invoke(v, "InfoEdit").IsSuccess);
+            var v = Start(Viewer, Alice, 1001);
+            Assert.Equal("~/TradeReviewViewer.aspx", TopWindow(v).Url);
+            Assert.True(Invoke(v, "InfoEdit").IsSuccess);
             Assert.Empty(Messages(v));
-            AppletHost.SetControlValue(v, "ebComments", "Checked again.", "Review.Comments");
-            Assert.True(AppletHost.Invoke(v, "UpdateRule").IsSuccess);
+            SetControlValue(v, "ebComments", "Checked again.", "Review.Comments");
+            Assert.True(Invoke(v, "UpdateRule").IsSuccess);
             Assert.Equal("Checked again.", Load<Review>(1001).Comments);
             Assert.Contains(v.Commands, c => c is CmdUpdateRecordSuccess);
         }
@@ -34,8 +34,8 @@ namespace Welririx.CDR.TradeLicense.Tests
         [Fact]
         public void ViewReview_EditWithoutRightsIsRefused()
         {
-            var v = AppletHost.Start(Viewer, Bob, 1004);
-            AppletHost.Invoke(v, "InfoEdit");
+            var v = Start(Viewer, Bob, 1004);
+            Invoke(v, "InfoEdit");
             Assert.Equal(new[] { "You have no right to edit this review." }, Messages(v));
         }
 
@@ -43,20 +43,20 @@ namespace Welririx.CDR.TradeLicense.Tests
         [Fact]
         public void ViewReview_NavigationReappliesRightsAndConstraints()
         {
-            var b = AppletHost.Start(Viewer, Bob, 1004);
-            AppletHost.Invoke(b, "InfoNextButtonClicked", 1003, false);
+            var b = Start(Viewer, Bob, 1004);
+            Invoke(b, "InfoNextButtonClicked", 1003, false);
             Assert.True(Shown<CmdShowTab>(b, t => t.TabId == "tabPageHidden" && t.Show));
             Assert.True(Shown<CmdSetInternalButtonDisabled>(b, c => c.ButtonId == "btReports" && c.Disabled));
 
-            var a = AppletHost.Start(Viewer, Alice, 1004);
-            AppletHost.SetControlValue(a, "ebPriority", "");
-            AppletHost.SetControlValue(a, "ebCategoryType", "");
-            AppletHost.Invoke(a, "InfoNextButtonClicked", 1001, false);
+            var a = Start(Viewer, Alice, 1004);
+            SetControlValue(a, "ebPriority", "");
+            SetControlValue(a, "ebCategoryType", "");
+            Invoke(a, "InfoNextButtonClicked", 1001, false);
             Assert.False(Shown<CmdShowTab>(a, t => t.TabId == "tabPageHidden" && t.Show));
             foreach (var id in new[] { "ebPriority", "ebCategoryType" })
                 Assert.True(Shown<CmdSetControlAttribute>(a, c => c.ControlId == id && c.Attribute == "Visible" && !c.Value));
             a.Commands.Clear();
-            AppletHost.Invoke(a, "InfoPreviousButtonClicked", 1004, false);
+            Invoke(a, "InfoPreviousButtonClicked", 1004, false);
             foreach (var id in new[] { "ebPriority", "ebCategoryType" })
                 Assert.True(Shown<CmdSetControlAttribute>(a, c => c.ControlId == id && c.Attribute == "Visible" && c.Value));
         }
@@ -67,12 +67,12 @@ namespace Welririx.CDR.TradeLicense.Tests
         {
             var delete = typeof(TradeReviewViewerApplet).GetMethod("DeleteGridRows", BindingFlags.NonPublic | BindingFlags.Instance);
             var gs = new GridState("tpgApplViewer8_c_gridLicenseDetails") { DeletedKeys = new object[] { 502 } };
-            var b = AppletHost.Start(Viewer, Bob, 1004);
+            var b = Start(Viewer, Bob, 1004);
             delete.Invoke(b, new object[] { gs, "Review.TradeLicense.Details" });
             Assert.True(Shown<CmdSetValidationMsg>(b, m => m.Message.Contains("Seating Capacity")));
             Assert.False(new LicenseDetail { LicenseDetailKey = 502 }.LoadByKey().IsNoDataFound);
 
-            var a = AppletHost.Start(Viewer, Alice, 1004);
+            var a = Start(Viewer, Alice, 1004);
             Assert.True(((Welririx.Core.Result)delete.Invoke(a, new object[] { gs, "Review.TradeLicense.Details" })).IsSuccess);
             Assert.True(new LicenseDetail { LicenseDetailKey = 502 }.LoadByKey().IsNoDataFound);
         }
@@ -81,12 +81,12 @@ namespace Welririx.CDR.TradeLicense.Tests
         [Fact]
         public void ViewDetail_SaveAndCloseStoresAndCloses()
         {
-            var d = AppletHost.Start(Detail, Alice, 3001);
-            Assert.True(AppletHost.InitialLoad(d).IsSuccess);
+            var d = Start(Detail, Alice, 3001);
+            Assert.True(InitialLoad(d).IsSuccess);
             Assert.False(SaveButton(d).Disabled);
-            AppletHost.SetControlValue(d, "ebDetailValue", "130", "ReviewDetail.Value");
-            Assert.True(AppletHost.Invoke(d, "OnClickSaveAndClose").IsSuccess);
-            Assert.Null(AppletHost.TopWindow(d));
+            SetControlValue(d, "ebDetailValue", "130", "ReviewDetail.Value");
+            Assert.True(Invoke(d, "OnClickSaveAndClose").IsSuccess);
+            Assert.Null(TopWindow(d));
             Assert.Equal("130", Load<ReviewDetail>(3001).Value);
         }
 
@@ -94,26 +94,26 @@ namespace Welririx.CDR.TradeLicense.Tests
         [Fact]
         public void ViewDetail_SaveRightsAndFailure()
         {
-            var b = AppletHost.Start(Detail, Bob, 3003);
-            AppletHost.InitialLoad(b);
+            var b = Start(Detail, Bob, 3003);
+            InitialLoad(b);
             Assert.True(SaveButton(b).Disabled);
 
-            var a = AppletHost.Start(Detail, Alice, 3002);
+            var a = Start(Detail, Alice, 3002);
             Load<ReviewDetail>(3002).Delete();
-            Assert.False(AppletHost.Invoke(a, "OnClickSaveAndClose").IsSuccess);
+            Assert.False(Invoke(a, "OnClickSaveAndClose").IsSuccess);
             Assert.Contains("Save Failed", Messages(a));
-            Assert.NotNull(AppletHost.TopWindow(a));
+            Assert.NotNull(TopWindow(a));
         }
 
         /// <summary>C: the log lists the detail's records, the change of a save in B included.</summary>
         [Fact]
         public void DetailLog_ListsChangesOfSave()
         {
-            var d = AppletHost.Start(Detail, Alice, 3001);
-            AppletHost.SetControlValue(d, "ebDetailValue", "130", "ReviewDetail.Value");
-            AppletHost.Invoke(d, "OnSave", "Save");
-            var log = AppletHost.Start("Welririx.CDR.TradeLicense.TradeReviewViewerDetailLogApplet", Alice, "3001");
-            Assert.Equal("~/TradeReviewViewerDetailLog.aspx", AppletHost.TopWindow(log).Url);
+            var d = Start(Detail, Alice, 3001);
+            SetControlValue(d, "ebDetailValue", "130", "ReviewDetail.Value");
+            Invoke(d, "OnSave", "Save");
+            var log = Start("Welririx.CDR.TradeLicense.TradeReviewViewerDetailLogApplet", Alice, "3001");
+            Assert.Equal("~/TradeReviewViewerDetailLog.aspx", TopWindow(log).Url);
             var rows = log.CompList.GetById<ReviewDetailLogCollection>("ReviewDetailLog").Cast<ReviewDetailLog>().ToList();
             Assert.Equal(2, rows.Count);
             Assert.Contains(rows, l => l.FieldName == "Value" && l.OldValue == "120" && l.NewValue == "130" && l.EmployeeID == "ALICE");
@@ -123,23 +123,23 @@ namespace Welririx.CDR.TradeLicense.Tests
         [Fact]
         public void SearchReviews_CriteriaNarrowGrid()
         {
-            var s = AppletHost.Start("Welririx.Search.SearchApplet", Alice, "~/SearchTradeReviews.ascx");
+            var s = Start("Welririx.Search.SearchApplet", Alice, "~/SearchTradeReviews.ascx");
             var gs = new GridState("s_gTradeReviews") { KeyColumn = "k" };
             gs.Columns.Add(new GridColumn("k", "Review #", "Review.ReviewKey"));
-            AppletHost.SetControlValue(s, "s_gTradeReviews", gs);
+            SetControlValue(s, "s_gTradeReviews", gs);
             s.VContext.ControlValues["EditBoxGridName"] = "s_gTradeReviews";
-            AppletHost.SetControlValue(s, "s_ebReviewType", "FIRE", "Review.ReviewType.Code");
+            SetControlValue(s, "s_ebReviewType", "FIRE", "Review.ReviewType.Code");
             s.Registry["s_ebReviewType"].Kind = "EditBox";
-            AppletHost.SetControlValue(s, "s_cbNoResultRecorded", true, "Review.ReviewResult.Code");
+            SetControlValue(s, "s_cbNoResultRecorded", true, "Review.ReviewResult.Code");
             s.Registry["s_cbNoResultRecorded"].Kind = "CheckBox";
             s.Registry["s_cbNoResultRecorded"].CheckedValue = " ";
-            Assert.True(AppletHost.Invoke(s, "PerformSearch").IsSuccess);
+            Assert.True(Invoke(s, "PerformSearch").IsSuccess);
             Assert.Equal(new[] { 1001, 1005, 1010 }, gs.Rows.Select(r => Convert.ToInt32(r.Key)).OrderBy(k => k));
-            AppletHost.SetControlValue(s, "s_cbNoResultRecorded", false);
-            AppletHost.SetControlValue(s, "s_srCompletedDate", new[] { "", "2026-12-04" });
+            SetControlValue(s, "s_cbNoResultRecorded", false);
+            SetControlValue(s, "s_srCompletedDate", new[] { "", "2026-12-04" });
             s.Registry["s_srCompletedDate"].Bind = "Review.CompletedDateTime";
             s.Registry["s_srCompletedDate"].Kind = "SearchRange";
-            Assert.True(AppletHost.Invoke(s, "PerformSearch").IsSuccess);
+            Assert.True(Invoke(s, "PerformSearch").IsSuccess);
             Assert.Equal(new[] { 1006 }, gs.Rows.Select(r => Convert.ToInt32(r.Key)));
         }
     }

@@ -105,24 +105,14 @@ namespace Welririx.Core.Business
         protected BusinessComponent()
         {
             ComponentMeta.Of(GetType(), this);
-            // Blank strings and fresh references for whatever the class did not initialise (a reference to a
-            // class already being built here, i.e. a cycle, is left to Clear/Fill).
-            if (building == null) building = new HashSet<Type>();
-            bool added = building.Add(GetType());
-            try
-            {
-                foreach (var p in Meta.Stored)
-                    if (p.GetValue(this) == null)
-                    {
-                        if (p.PropertyType == typeof(string)) p.SetValue(this, "");
-                        else if (Meta.Refs.TryGetValue(p, out Type c) && !building.Contains(c)) p.SetValue(this, Activator.CreateInstance(c));
-                    }
-            }
-            finally { if (added) building.Remove(GetType()); }
+            // Blank strings and fresh references for whatever the class did not initialise.
+            foreach (var p in Meta.Stored)
+                if (p.GetValue(this) == null)
+                {
+                    if (p.PropertyType == typeof(string)) p.SetValue(this, "");
+                    else if (Meta.Refs.TryGetValue(p, out Type c)) p.SetValue(this, Activator.CreateInstance(c));
+                }
         }
-
-        [ThreadStatic] static HashSet<Type> building;
-        [ThreadStatic] static int fillDepth;
 
         internal string StoreName => GetType().Name;
 
@@ -208,9 +198,8 @@ namespace Welririx.Core.Business
                     var r = (BusinessComponent)p.GetValue(this);
                     r.User = User;
                     r.PrimaryKey = v;
-                    var found = fillDepth < 8 ? DataStore.Find(r.StoreName, r.Meta.Key.Name, r.KeyText) : null;
-                    fillDepth++;
-                    try { if (found != null) r.Fill(found); } finally { fillDepth--; }
+                    var found = DataStore.Find(r.StoreName, r.Meta.Key.Name, r.KeyText);
+                    if (found != null) r.Fill(found);
                 }
                 else p.SetValue(this, ComponentMeta.ConvertTo(v, p.PropertyType));
             }

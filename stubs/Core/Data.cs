@@ -21,7 +21,7 @@ namespace Welririx.Core.Data
     public enum ComparisonOperator
     {
         EqualOperator = 0, Equal = 0, Equals = 0, EqualsTo = 0, EQ = 0,
-        LikeOperator, IN, GT, GTEQ, LT, LTEQ, IsNull
+        LikeOperator, IN, GTEQ, LT, LTEQ, IsNull
     }
 
     public enum Concatinator { And, Or }
@@ -78,7 +78,6 @@ namespace Welririx.Core.Data
             if (c == null) return false;
             switch (Operator.Value)
             {
-                case ComparisonOperator.GT: return c > 0;
                 case ComparisonOperator.GTEQ: return c >= 0;
                 case ComparisonOperator.LT: return c < 0;
                 case ComparisonOperator.LTEQ: return c <= 0;
@@ -138,11 +137,7 @@ namespace Welririx.Core.Data
         readonly Func<T, bool> test;
         public ExpressionOperative(Expression<Func<T, bool>> e) { test = e.Compile(); }
 
-        public override bool Matches(object component)
-        {
-            try { return component is T t && test(t); }
-            catch (NullReferenceException) { return false; }
-        }
+        public override bool Matches(object component) => component is T t && test(t);
     }
 
     public class DBOperativeCollection : IEnumerable<DBOperative>
@@ -174,7 +169,6 @@ namespace Welririx.Core.Data
     public class CDBSchema
     {
         public string Module { get; }
-        public List<string> Paths { get; } = new List<string>();
         public CDBSchema(string module) { Module = module; }
     }
 
@@ -191,7 +185,6 @@ namespace Welririx.Core.Data
             if (schema == null) schema = new CDBSchema(module);
             if (PathType(module, commonId) == null)
                 return new Result(this, -1, ResultSeverity.Error, "Unknown common ID " + module + ":" + commonId + ".");
-            schema.Paths.Add(commonId);
             return Result.Success;
         }
 
@@ -213,12 +206,11 @@ namespace Welririx.Core.Data
 
     public class DataSource
     {
-        CDBSchema schema;
         DBProvider provider;
 
         public Result Init(CDBSchema schema, DBProvider provider)
         {
-            this.schema = schema; this.provider = provider;
+            this.provider = provider;
             return Result.Success;
         }
 

@@ -121,6 +121,9 @@ namespace Welririx.Core
             }
         }
 
+        /// <summary>The first type of the assemblies that matches.</summary>
+        public static Type First(Func<Type, bool> match) { lock (cache) return All().SelectMany(Types).FirstOrDefault(match); }
+
         /// <summary>The class to create for t: t itself when concrete; for IX the class X of the same namespace,
         /// else the one concrete class implementing IX.</summary>
         public static Type Concrete(Type t)

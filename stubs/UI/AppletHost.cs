@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Globalization;
 using System.Linq;
 using System.Web;
@@ -11,6 +10,8 @@ using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("TradeLicense.Tests")]
 
 namespace Welririx.UI.Web
 {
@@ -21,16 +22,14 @@ namespace Welririx.UI.Web
         public string Url { get; internal set; }
         public bool Modal { get; }
         public string Title { get; }
-        public int Width { get; }
-        public int Height { get; }
         /// <summary>InitialLoad has run for this window.</summary>
         public bool Loaded { get; internal set; }
         /// <summary>What the code left on the window's controls (decorated name → state; see Page.Keep).</summary>
         internal readonly Dictionary<string, string> Kept = new Dictionary<string, string>();
 
-        internal AppletWindow(VisualApplet applet, string url, bool modal, string title, int width, int height)
+        internal AppletWindow(VisualApplet applet, string url, bool modal, string title)
         {
-            Applet = applet; Url = url; Modal = modal; Title = title; Width = width; Height = height;
+            Applet = applet; Url = url; Modal = modal; Title = title;
         }
 
         /// <summary>The browser address of the window.</summary>
@@ -74,8 +73,8 @@ namespace Welririx.UI.Web
         public const string HomePage = "~/Home.aspx";
         const string SessionKey = "Welririx.HostSession";
 
-        /// <summary>The user named by appSettings["DefaultUser"].</summary>
-        public static IAccessUser DefaultUser => AccessUser.Load(ConfigurationManager.AppSettings["DefaultUser"] ?? "") ?? AccessUser.Users.FirstOrDefault();
+        /// <summary>The first user of Access.xml.</summary>
+        public static IAccessUser DefaultUser => AccessUser.Users.FirstOrDefault();
 
         /// <summary>The web session's host session (created on first use); null without a web request.</summary>
         public static HostSession WebSession
@@ -88,14 +87,6 @@ namespace Welririx.UI.Web
                 return h;
             }
             set { HttpContext.Current.Session[SessionKey] = value; }
-        }
-
-        /// <summary>Starts an applet: create by moniker, SetDefaultValues, InitView by the arguments. In a web
-        /// request it joins the user's session; otherwise (tests) it gets a session of its own.</summary>
-        public static VisualApplet Start(string moniker, IAccessUser user, params object[] args)
-        {
-            Launch(WebSession ?? new HostSession(user), moniker, user, null, null, args, null, out VisualApplet a);
-            return a;
         }
 
         internal static Result Launch(HostSession host, string moniker, IAccessUser user, VisualApplet parent, EventDelegate callback,
@@ -121,41 +112,6 @@ namespace Welririx.UI.Web
             a.Leave();
             return r;
         }
-
-        /// <summary>Calls an applet method by name as a posted button does (state settings, deferred calls).
-        /// Set applet.VContext.SourceID first when the method reads it.</summary>
-        public static Result Invoke(VisualApplet applet, string method, params object[] args)
-        {
-            applet.Enter();
-            try
-            {
-                Result r = applet.CallByName(method, args);
-                r += applet.RunDeferred();
-                return r;
-            }
-            finally { applet.Leave(); }
-        }
-
-        /// <summary>Runs the applet's InitialLoad as its page's first load does.</summary>
-        public static Result InitialLoad(VisualApplet applet)
-        {
-            applet.Enter();
-            Result r = applet.RunInitialLoad() + applet.RunDeferred();
-            applet.Leave();
-            return r;
-        }
-
-        /// <summary>Sets a control value as a posted page does (also into the property the control is bound to,
-        /// when a bind is given).</summary>
-        public static void SetControlValue(VisualApplet applet, string name, object value, string bind = null)
-        {
-            if (!applet.Registry.ContainsKey(name)) applet.Registry[name] = new ControlInfo { Name = name, Id = name, Bind = bind };
-            applet.VContext.ControlValues[name] = value;
-            if (bind != null && !(value is GridState)) applet.WriteBind(bind, value, name);
-        }
-
-        /// <summary>The window the browser shows for the applet's session.</summary>
-        public static AppletWindow TopWindow(VisualApplet applet) => applet.Host?.Topmost;
 
         /// <summary>"~/X.aspx" as a browser path.</summary>
         internal static string Resolve(string url)

@@ -78,8 +78,8 @@ namespace Welririx.UI.Web
     /// <summary>What the host knows of a control of one of the applet's pages.</summary>
     public class ControlInfo
     {
-        public string Name, Id, Bind, Kind, CheckedValue;
-        public bool Required, Disabled;
+        public string Name, Bind, Kind, CheckedValue;
+        public bool Disabled;
     }
 
     /// <summary>The applet's Page: commands for the page (queued on the applet, shown when its page renders).</summary>
@@ -187,19 +187,12 @@ namespace Welririx.UI.Web
             return r;
         }
 
-        /// <summary>InitView by the runtime arguments: most derived declaration first; an overload taking them
-        /// one by one (exact types preferred), else one taking them packed as object[].</summary>
+        /// <summary>InitView by the runtime arguments (see CallFitting), most derived declaration first.</summary>
         internal Result DispatchInitView(object[] args)
         {
             if (args == null || args.Length == 0) return InitView();
             for (Type t = GetType(); t != typeof(object); t = t.BaseType)
-            {
-                var ms = t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(m => m.Name == "InitView").ToList();
-                var m1 = Best(ms.Where(m => m.GetParameters().Length == args.Length), args, out object[] conv);
-                if (m1 != null) return Call(m1, conv);
-                var packed = ms.FirstOrDefault(m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(object[]));
-                if (packed != null) return Call(packed, new object[] { args });
-            }
+                if (CallFitting(t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(m => m.Name == "InitView").ToList(), args) is Result r) return r;
             return InitView(args.Length == 1 ? args[0] : args);
         }
 
@@ -209,14 +202,21 @@ namespace Welririx.UI.Web
             args = args ?? new object[0];
             var ms = GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.Name == name).ToList();
             if (ms.Count == 0) return new Result(this, -1, ResultSeverity.Error, GetType().Name + " has no method " + name + ".");
-            var m1 = Best(ms.Where(m => m.GetParameters().Length == args.Length), args, out object[] conv);
-            if (m1 != null) return Call(m1, conv);
-            var packed = ms.FirstOrDefault(m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(object[]));
-            if (packed != null) return Call(packed, new object[] { args });
+            if (CallFitting(ms, args) is Result r) return r;
             var m2 = ms.OrderBy(m => m.GetParameters().Length).First();
             var ps = m2.GetParameters();
             var fit = ps.Select((p, i) => i < args.Length ? Fit(args[i], p.ParameterType) : (p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null)).ToArray();
             return Call(m2, fit);
+        }
+
+        /// <summary>Calls the overload of ms taking the arguments one by one (exact types preferred), else one taking
+        /// them packed as object[]; null when none fits.</summary>
+        Result CallFitting(List<MethodInfo> ms, object[] args)
+        {
+            var m1 = Best(ms.Where(m => m.GetParameters().Length == args.Length), args, out object[] conv);
+            if (m1 != null) return Call(m1, conv);
+            var packed = ms.FirstOrDefault(m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(object[]));
+            return packed == null ? null : Call(packed, new object[] { args });
         }
 
         internal bool HasMethod(string name) => name != null && GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Any(m => m.Name == name);
@@ -318,17 +318,17 @@ namespace Welririx.UI.Web
         #region Windows and other applets
         AppletWindow TopModal() => Windows.LastOrDefault(w => w.Modal);
 
-        Result Open(string url, bool modal, string title, int w, int h)
+        Result Open(string url, bool modal, string title)
         {
             var win = modal ? null : Windows.FirstOrDefault(x => !x.Modal);
-            if (win == null) Host.Windows.Add(new AppletWindow(this, url, modal, title, w, h));
+            if (win == null) Host.Windows.Add(new AppletWindow(this, url, modal, title));
             else if (!string.Equals(win.Url, url, StringComparison.OrdinalIgnoreCase)) { win.Url = url; win.Loaded = false; }
             return Result.Success;
         }
 
-        public Result OpenWindow(string url, int width, int height) => Open(url, false, null, width, height);
-        public Result SetViewPage(string url) => Open(url, false, null, 0, 0);
-        public Result OpenModalWindow(string url, int width, int height, string title) => Open(url, true, title, width, height);
+        public Result OpenWindow(string url, int width, int height) => Open(url, false, null);
+        public Result SetViewPage(string url) => Open(url, false, null);
+        public Result OpenModalWindow(string url, int width, int height, string title) => Open(url, true, title);
 
         Result RemoveModal()
         {
@@ -508,18 +508,11 @@ namespace Welririx.UI.Web
         public Result SetValidationMessage(string id, string message) => Page.AddCommand(new CmdSetValidationMsg(id, message));
         public Result ShowControl(string id, bool show) => Page.AddCommand(new CmdSetControlAttribute(id, "Visible", show));
 
-        /// <summary>Checks the values posted last (conversion errors) and the required boxes; shows the messages.</summary>
+        /// <summary>Checks the values posted last (conversion errors); shows the messages.</summary>
         public bool ValidatePageControls()
         {
-            bool ok = true;
-            foreach (var e in PostErrors) { SetValidationMessage(e.Key, e.Value); ok = false; }
-            foreach (var ci in Registry.Values.Where(c => c.Required))
-                if (Converter.CastToString(VContext.ControlValues[ci.Name]).Trim().Length == 0)
-                {
-                    SetValidationMessage(ci.Name, "A value is required.");
-                    ok = false;
-                }
-            return ok;
+            foreach (var e in PostErrors) SetValidationMessage(e.Key, e.Value);
+            return PostErrors.Count == 0;
         }
         #endregion
 

@@ -52,7 +52,7 @@ namespace Welririx.UI.Web.Controls
         }
     }
 
-    /// <summary>Sets a bool property of the control (Visible, ReadOnly, Required, CanView...) when it has one;
+    /// <summary>Sets a bool property of the control (Visible, ReadOnly, CanView...) when it has one;
     /// "X_Outer" names the wrapper of control X.</summary>
     public class CmdSetControlAttribute : CmdBase
     {

@@ -43,7 +43,6 @@ namespace Welririx.UI.Web.Controls
         public string Label { get; set; }
         /// <summary>Applet method of the lookup button beside the box.</summary>
         public string Popup { get; set; }
-        public bool Required { get; set; }
 
         bool IValueControl.Read(NameValueCollection form, out object value) { value = form[UniqueID]; return value != null; }
         void IValueControl.Show(object value) => Text = Format.Text(value);
@@ -52,7 +51,7 @@ namespace Welririx.UI.Web.Controls
         protected override void Render(HtmlTextWriter w)
         {
             w.Write("<span class=\"field\">");
-            Html.Label(w, Label + (Required ? " *" : ""));
+            Html.Label(w, Label);
             base.Render(w);
             if (!string.IsNullOrEmpty(Popup)) Html.Act(w, this, "p", "...", Enabled);
             (Page as Page)?.RenderValidation(w, this);
@@ -120,13 +119,8 @@ namespace Welririx.UI.Web.Controls
         public string Text { get; set; }
         public string Method { get; set; }
         public string Arguments { get; set; }
-        internal System.Action OnClick;
 
-        void IClickable.Click(Page page, string arg)
-        {
-            if (OnClick != null) OnClick();
-            else page.Run(page.NameOf(this), Method, Html.Args(Arguments));
-        }
+        void IClickable.Click(Page page, string arg) => page.Run(page.NameOf(this), Method, Html.Args(Arguments));
 
         protected override void Render(HtmlTextWriter w)
         {
@@ -197,8 +191,6 @@ namespace Welririx.UI.Web.Controls
     /// <summary>Holds a user control that SwapView (or page extensions) load.</summary>
     public class UserControlContainer : ContainerControl
     {
-        /// <summary>The .ascx shown until SwapView loads another.</summary>
-        public string Src { get; set; }
         public string AppletId { get; set; }
         public string AppletMoniker { get; set; }
     }
@@ -243,8 +235,6 @@ namespace Welririx.UI.Web.Controls
         /// <summary>The applet whose Method the tab calls.</summary>
         public string Moniker { get; set; }
         public string Method { get; set; }
-        /// <summary>The .ascx shown when the tab is filled and the applet has no Method for it.</summary>
-        public string Src { get; set; }
         public string AppletId { get; set; }
 
         /// <summary>Loads the .ascx into the tab (kept loaded for the applet's later requests).</summary>

@@ -132,7 +132,6 @@ namespace Welririx.UI.Web.Controls
             public GridRow this[int i] => rows[i];
             internal void Add(GridRow r) => rows.Add(r);
             internal void Clear() => rows.Clear();
-            internal int IndexOf(GridRow r) => rows.IndexOf(r);
             public IEnumerator<GridRow> GetEnumerator() => rows.GetEnumerator();
             IEnumerator IEnumerable.GetEnumerator() => rows.GetEnumerator();
         }

@@ -23,9 +23,8 @@ namespace Welririx.UI.Web.Host
 {
     internal static class HostHtml
     {
-        public static string Enc(string s) => HttpUtility.HtmlEncode(s ?? "");
         public static string Action(string value, string text) =>
-            "<button type=\"submit\" name=\"wact\" value=\"" + HttpUtility.HtmlAttributeEncode("!" + value) + "\">" + Enc(text) + "</button>";
+            "<button type=\"submit\" name=\"wact\" value=\"" + HttpUtility.HtmlAttributeEncode("!" + value) + "\">" + Html.Enc(text) + "</button>";
         public static string Input(string name, string value, int size = 12) =>
             "<input name=\"" + name + "\" value=\"" + HttpUtility.HtmlAttributeEncode(value ?? "") + "\" size=\"" + size + "\"/>";
 
@@ -34,7 +33,7 @@ namespace Welririx.UI.Web.Host
         {
             var f = WebPage.Walk(page).OfType<HtmlForm>().FirstOrDefault();
             if (f != null) return f;
-            page.Controls.Add(new LiteralControl("<!DOCTYPE html><html><head><title>" + Enc(title) + "</title></head><body>"));
+            page.Controls.Add(new LiteralControl("<!DOCTYPE html><html><head><title>" + Html.Enc(title) + "</title></head><body>"));
             page.Controls.Add(f = new HtmlForm { ID = "form1" });
             page.Controls.Add(new LiteralControl("</body></html>"));
             return f;
@@ -53,16 +52,16 @@ namespace Welririx.UI.Web.Host
             var sb = new StringBuilder("<!DOCTYPE html><html><head><title>Home</title></head><body><h2>Home</h2>");
             sb.Append("<form method=\"post\" action=\"" + AppletHost.Resolve(AppletHost.HomePage) + "\">Signed in as <select name=\"user\">");
             foreach (var x in AccessUser.Users)
-                sb.Append("<option value=\"" + HostHtml.Enc(x.EmployeeID) + "\"" + (x.EmployeeID == host.User?.Employee.EmployeeID ? " selected=\"selected\"" : "")
-                    + ">" + HostHtml.Enc(x.Name + " (" + x.EmployeeID + ")") + "</option>");
+                sb.Append("<option value=\"" + Html.Enc(x.EmployeeID) + "\"" + (x.EmployeeID == host.User?.Employee.EmployeeID ? " selected=\"selected\"" : "")
+                    + ">" + Html.Enc(x.Name + " (" + x.EmployeeID + ")") + "</option>");
             sb.Append("</select> <button type=\"submit\">Sign in</button></form>");
-            if (!string.IsNullOrEmpty(Request.QueryString["msg"])) sb.Append("<p style=\"color:red\">" + HostHtml.Enc(Request.QueryString["msg"]) + "</p>");
+            if (!string.IsNullOrEmpty(Request.QueryString["msg"])) sb.Append("<p style=\"color:red\">" + Html.Enc(Request.QueryString["msg"]) + "</p>");
             foreach (var m in host.TakeMessages(null))
-                sb.Append("<p style=\"color:" + (m.Type == CmdShowMessageBox.MessageBoxType.Error ? "red" : "green") + "\">" + HostHtml.Enc(m.Message) + "</p>");
+                sb.Append("<p style=\"color:" + (m.Type == CmdShowMessageBox.MessageBoxType.Error ? "red" : "green") + "\">" + Html.Enc(m.Message) + "</p>");
             if (host.Topmost != null) sb.Append("<p><a href=\"" + host.Topmost.Href + "\">Back to the open window</a></p>");
             sb.Append("<h3>Jobs</h3><ul>");
             foreach (string k in ConfigurationManager.AppSettings.AllKeys.Where(k => k.StartsWith("Job:")))
-                sb.Append("<li><a href=\"" + HostHtml.Enc(AppletHost.Resolve(ConfigurationManager.AppSettings[k])) + "\">" + HostHtml.Enc(k.Substring(4)) + "</a></li>");
+                sb.Append("<li><a href=\"" + Html.Enc(AppletHost.Resolve(ConfigurationManager.AppSettings[k])) + "\">" + Html.Enc(k.Substring(4)) + "</a></li>");
             sb.Append("</ul></body></html>");
             w.Write(sb.ToString());
         }
@@ -216,7 +215,7 @@ namespace Welririx.UI.Web.Host
             {
                 if (d != first && d.DayOfWeek == DayOfWeek.Monday) sb.Append("</tr><tr>");
                 sb.Append("<td valign=\"top\"" + (d == day ? " style=\"background:#ddd\"" : "") + ">" + HostHtml.Action("d:" + d.ToString("yyyy-MM-dd"), d.Day.ToString()));
-                foreach (var s in summary.Where(s => s.Date.Date == d)) sb.Append("<br/>" + HostHtml.Enc(s.Text));
+                foreach (var s in summary.Where(s => s.Date.Date == d)) sb.Append("<br/>" + Html.Enc(s.Text));
                 sb.Append("</td>");
             }
             sb.Append("</tr></table><h3>" + day.ToString("yyyy-MM-dd") + "</h3>");
@@ -225,13 +224,13 @@ namespace Welririx.UI.Web.Host
             sb.Append("<table border=\"1\" cellspacing=\"0\" cellpadding=\"3\"><tr><th>Item</th><th>Type</th><th>Employee</th><th></th></tr>");
             foreach (var i in details)
             {
-                sb.Append("<tr><td>" + HostHtml.Action("z:" + i.Key, i.Description) + "</td><td>" + HostHtml.Enc(i.ItemType) + "</td><td>" + HostHtml.Enc(i.EmployeeID) + "</td><td>");
+                sb.Append("<tr><td>" + HostHtml.Action("z:" + i.Key, i.Description) + "</td><td>" + Html.Enc(i.ItemType) + "</td><td>" + Html.Enc(i.EmployeeID) + "</td><td>");
                 if (i.CanReschedule)
                     sb.Append(HostHtml.Input("cal_date_" + i.Key, i.Start.ToString("yyyy-MM-dd"), 10) + " " + HostHtml.Input("cal_emp_" + i.Key, i.EmployeeID, 8) + " " + HostHtml.Action("r:" + i.Key, "Reschedule"));
                 sb.Append("</td></tr>");
             }
             sb.Append("</table>");
-            if (r.HasFailed) sb.Append("<p style=\"color:red\">" + HostHtml.Enc(r.Description) + "</p>");
+            if (r.HasFailed) sb.Append("<p style=\"color:red\">" + Html.Enc(r.Description) + "</p>");
             return sb.ToString();
         }
     }

@@ -54,7 +54,7 @@ namespace Welririx.UI.Web.Controls
                     try
                     {
                         AppletHost.Launch(Host, Applet, Host.User, null, null, StartArguments(), null, out a);
-                        if (a != null && !a.Windows.Any()) Host.Windows.Add(new AppletWindow(a, path, false, HeaderTitle, 0, 0));
+                        if (a != null && !a.Windows.Any()) Host.Windows.Add(new AppletWindow(a, path, false, HeaderTitle));
                     }
                     catch (Exception ex) { a?.OpenErrorBox(ex); }
                 }
@@ -207,7 +207,6 @@ namespace Welririx.UI.Web.Controls
             var a = Host.Find(tab.AppletId) ?? CurrentApplet;
             a.CurrentTabs[pane] = tab.ID;
             if (a.HasMethod(tab.Method)) Run(a, pane, tab.Method, new object[] { tab.ID });
-            else if (!string.IsNullOrEmpty(tab.Src)) a.Fill(pane, tab.ID, tab.Src, true);
         }
 
         /// <summary>On a window's first load a current tab with no content is clicked.</summary>
@@ -280,8 +279,7 @@ namespace Welririx.UI.Web.Controls
                 var vc = c as IValueControl;
                 a.Registry[name] = new ControlInfo
                 {
-                    Name = name, Id = c.ID, Bind = vc?.Bind ?? (c as Grid)?.Bind, Kind = c.GetType().Name,
-                    Required = (c as EditBox)?.Required == true && c.Visible && ((EditBox)c).Enabled,
+                    Name = name, Bind = vc?.Bind ?? (c as Grid)?.Bind, Kind = c.GetType().Name,
                     Disabled = (c as EditBox)?.Enabled == false, CheckedValue = (c as CheckBox)?.CheckedValue
                 };
                 if (c is Grid g)
@@ -308,12 +306,11 @@ namespace Welririx.UI.Web.Controls
             foreach (Control c in Walk(root).ToList())
             {
                 string key = c is TabPage && c.Parent is TabPane ? NameOf(c.Parent) + "$" + c.ID : c is UserControlContainer ? NameOf(c) : null;
-                if (key != null && a.Contents.TryGetValue(key, out string ascx)) LoadContents(Load(c, ascx));
-                else if (c is UserControlContainer u && !string.IsNullOrEmpty(u.Src)) LoadContents(Load(c, u.Src));
+                if (key != null && a.Contents.TryGetValue(key, out string ascx)) LoadContents(LoadUserControl(c, ascx));
             }
         }
 
-        Control Load(Control container, string ascx)
+        Control LoadUserControl(Control container, string ascx)
         {
             container.Controls.Clear();
             var uc = LoadControl(ascx);
@@ -327,7 +324,7 @@ namespace Welririx.UI.Web.Controls
             var pane = Find(paneName) as TabPane;
             var page = pane == null ? null : Descendant(pane, tabId) as TabPage;
             if (page == null) return Result.Success;
-            var uc = Load(page, ascx);
+            var uc = LoadUserControl(page, ascx);
             LoadContents(uc);
             Register(uc);
             Restore();
@@ -337,7 +334,7 @@ namespace Welririx.UI.Web.Controls
         internal Result LoadContainer(string name, string ascx)
         {
             if (!(Find(name) is UserControlContainer ucc)) return Result.Success;
-            var uc = Load(ucc, ascx);
+            var uc = LoadUserControl(ucc, ascx);
             LoadContents(uc);
             Register(uc);
             Restore();

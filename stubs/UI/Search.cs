@@ -100,8 +100,7 @@ namespace Welririx.Search
         static string ModuleOf(string bind)
         {
             string cls = bind?.Split('.')[0];
-            Type t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(x => { try { return x.GetTypes(); } catch { return new Type[0]; } })
-                .FirstOrDefault(x => x.Name == cls && typeof(BusinessComponent).IsAssignableFrom(x) && x.Namespace != null && x.Namespace.StartsWith("Welririx."));
+            Type t = TypeFinder.First(x => x.Name == cls && typeof(BusinessComponent).IsAssignableFrom(x) && x.Namespace != null && x.Namespace.StartsWith("Welririx."));
             return t?.Namespace.Substring("Welririx.".Length);
         }
     }
