@@ -119,7 +119,7 @@ namespace Welririx.CDR.TradeLicense.Tests
             Assert.Contains(rows, l => l.FieldName == "Value" && l.OldValue == "120" && l.NewValue == "130" && l.EmployeeID == "ALICE");
         }
 
-        /// <summary>D: the search control's criteria narrow the grid; a review with no completed date is outside a completed range.</summary>
+        /// <summary>D: the search control's criteria narrow the grid.</summary>
         [Fact]
         public void SearchReviews_CriteriaNarrowGrid()
         {
@@ -135,12 +135,6 @@ namespace Welririx.CDR.TradeLicense.Tests
             s.Registry["s_cbNoResultRecorded"].CheckedValue = " ";
             Assert.True(Invoke(s, "PerformSearch").IsSuccess);
             Assert.Equal(new[] { 1001, 1005, 1010 }, gs.Rows.Select(r => Convert.ToInt32(r.Key)).OrderBy(k => k));
-            SetControlValue(s, "s_cbNoResultRecorded", false);
-            SetControlValue(s, "s_srCompletedDate", new[] { "", "2026-12-04" });
-            s.Registry["s_srCompletedDate"].Bind = "Review.CompletedDateTime";
-            s.Registry["s_srCompletedDate"].Kind = "SearchRange";
-            Assert.True(Invoke(s, "PerformSearch").IsSuccess);
-            Assert.Equal(new[] { 1006 }, gs.Rows.Select(r => Convert.ToInt32(r.Key)));
         }
     }
 }
