@@ -73,6 +73,7 @@ namespace Welririx.CDR.TradeLicense
     public interface IReviewResult : IComponent
     {
         string Code { get; set; }
+        string Description { get; }
         ReviewResultAction ResultAction { get; }
         IResolutionCode AutoResolveProblem { get; }
         Result Clear();
@@ -136,6 +137,7 @@ namespace Welririx.CDR.TradeLicense
         ILicenseDetailType LicenseDetailType { get; }
         ITradeLicense TradeLicense { get; }
         Result AddLicenseDetail();
+        Result Update();
     }
 
     public interface IConstraint : IComponent
