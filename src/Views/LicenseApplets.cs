@@ -47,7 +47,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                result = this.OpenErrorBox(ex);
+                this.OpenErrorBox(ex);
             }
 
             return result;
@@ -79,7 +79,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                result = this.OpenErrorBox(ex);
+                this.OpenErrorBox(ex);
             }
 
             return result;
@@ -104,7 +104,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                result = this.OpenErrorBox(ex);
+                this.OpenErrorBox(ex);
             }
 
             return result;
@@ -132,7 +132,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                result = this.OpenErrorBox(ex);
+                this.OpenErrorBox(ex);
             }
 
             return result;
@@ -162,7 +162,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                result = this.OpenErrorBox(ex);
+                this.OpenErrorBox(ex);
             }
 
             return result;

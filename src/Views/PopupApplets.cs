@@ -71,7 +71,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                result = this.OpenErrorBox(ex);
+                this.OpenErrorBox(ex);
             }
 
             return result;
@@ -131,7 +131,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                result = this.OpenErrorBox(ex);
+                this.OpenErrorBox(ex);
             }
 
             return result;
@@ -159,7 +159,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                result = this.OpenErrorBox(ex);
+                this.OpenErrorBox(ex);
             }
 
             return result;
@@ -192,7 +192,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                result = this.OpenErrorBox(ex);
+                this.OpenErrorBox(ex);
             }
 
             return result;
@@ -236,7 +236,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                result = this.OpenErrorBox(ex);
+                this.OpenErrorBox(ex);
             }
 
             return result;
@@ -262,7 +262,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                result = this.OpenErrorBox(ex);
+                this.OpenErrorBox(ex);
             }
 
             return result;
@@ -326,7 +326,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                result = this.OpenErrorBox(ex);
+                this.OpenErrorBox(ex);
             }
 
             return result;
@@ -350,7 +350,7 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                result = this.OpenErrorBox(ex);
+                this.OpenErrorBox(ex);
             }
 
             return result;
