@@ -115,14 +115,14 @@ namespace Welririx.CDR.TradeLicense
     public Result UpdateToDoListGrid(string gridId, Welririx.UI.Web.Controls.GridState gstate, Welririx.Core.AccessControl.IAccessUser user, StringDictionary parameters)
     {
       DataTablePager oTable = null;
-      // Result of the query is ignored; on failure oTable stays null and is passed to AddData.
-      ReturnDataTable(user.Employee.EmployeeID, out oTable);
-      if (gstate != null)
+      // On a failed query the grid state is left as it is and the failure is returned.
+      Result rslt = ReturnDataTable(user.Employee.EmployeeID, out oTable);
+      if (gstate != null && rslt.IsSuccess)
       {
         gstate.AddData(oTable, false);
 			}
 
-      return Result.Success;
+      return rslt;
     }
 
     public Result SetToDoListGridId(string gridId)
@@ -147,7 +147,7 @@ namespace Welririx.CDR.TradeLicense
 			SaveStateValue("ReviewerID", sEmployeeID);
 			
 			DataTablePager oTable = null;
-			ReturnDataTable(user.Employee.EmployeeID, out oTable);
+			Result rslt = ReturnDataTable(user.Employee.EmployeeID, out oTable);
 
 			GridColumn colReviewKey = new GridColumn("APTRADEREVIEWKEY", "Review #", "Review.ReviewKey");
 			colReviewKey.DataType = DataType.STRNUMERIC;
@@ -193,9 +193,10 @@ namespace Welririx.CDR.TradeLicense
 			// Selection keys come from the review key, which OnRecordResult reads as SelectedKey.
 			gInsp.KeyColumn = "APTRADEREVIEWKEY";
 
-      gInsp.AddData(oTable);
+      if (rslt.IsSuccess)
+        gInsp.AddData(oTable);
 
-      return Result.Success;
+      return rslt;
     }
 
     public Result PopulateToDoListActionCommands(Welririx.UI.Web.Controls.MenuCommandCollection commands)

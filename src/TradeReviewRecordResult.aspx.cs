@@ -259,6 +259,14 @@ namespace Welririx.CDR.TradeLicense
         }
 
         /// <summary>
+        /// An int array of review keys, which does not bind to InitView(object[]).
+        /// </summary>
+        public Result InitView(int[] ReviewKeys)
+        {
+            return InitView(ReviewKeys[0]);
+        }
+
+        /// <summary>
         /// Loads a State with the provided key and opens the view.
         /// </summary>
         /// <param name="objKey">Key of Entity to be selected.</param>
@@ -349,23 +357,23 @@ namespace Welririx.CDR.TradeLicense
                         switch (page.Method)
                         {
                             case "Rule_swpResults":
-                                result = page.LoadContent(PagePath + "/TradeReviewRecResultsTabResults.ascx");
+                                result += page.LoadContent(PagePath + "/TradeReviewRecResultsTabResults.ascx");
                                 break;
                             case "Rule_swpProblems":
-                                result = page.LoadContent(PagePath + "/TradeReviewRecResultsTabProblems.ascx");
+                                result += page.LoadContent(PagePath + "/TradeReviewRecResultsTabProblems.ascx");
                                 break;
                             case "Rule_swpLog":
-                                result = page.LoadContent(PagePath + "/TradeReviewRecResultsTabLog.ascx");
+                                result += page.LoadContent(PagePath + "/TradeReviewRecResultsTabLog.ascx");
                                 break;
                             case "Rule_swpConditions":
-                                result = page.LoadContent(PagePath + "/TradeReviewRecResultsTabConditions.ascx");
+                                result += page.LoadContent(PagePath + "/TradeReviewRecResultsTabConditions.ascx");
                                 break;
                         }
                     }
                 }
 
                 // Call base InitialLoad to perform remaining tasks
-                result = base.InitialLoad();
+                result += base.InitialLoad();
                 // Runs after the base load so the tab show/hide commands act on the pane that has
                 // just been loaded.
                 result += SetAccessFromReviewType(false);
@@ -1521,9 +1529,12 @@ namespace Welririx.CDR.TradeLicense
 
                 string reviewType = review.ReviewType.Code;
 
-                // Tab visibility and the save buttons are recomputed only when the
-                // "licenseType/reviewType" pair differs from the stored one. Moving between two
-                // reviews of the same pair keeps the tabs as they were.
+                string AccPath = "CDR/Trade License/License Types/" + licenseType + "/Review/" + reviewType + "/Record Review Results/Record Review Results";
+                string statusPath = @"CDR/Trade License/Status Codes/Review/Record Review Results/View/Status/" + review.TradeLicense.TradeStatus.Code;
+
+                // Tab visibility and the save buttons are recomputed when the
+                // "licenseType/reviewType" pair differs from the stored one, and after a move to
+                // the next or previous review, whose license status may differ.
                 if (CurrentReviewType == null || CurrentReviewType != licenseType + "/" + reviewType)
                 {
                     // BaseAccessPath later splits this value on '/' and takes the first two parts.
@@ -1531,9 +1542,6 @@ namespace Welririx.CDR.TradeLicense
                     // Types/Plumbing/Review/Annual/Record Review Results/".
                     CurrentReviewType = licenseType + "/" + reviewType;
                     result += SetAccessOnTabPanes(licenseType, reviewType, review.TradeLicense.TradeStatus.Code);
-
-                    string AccPath = "CDR/Trade License/License Types/" + licenseType + "/Review/" + reviewType + "/Record Review Results/Record Review Results";
-                    string statusPath = @"CDR/Trade License/Status Codes/Review/Record Review Results/View/Status/" + review.TradeLicense.TradeStatus.Code;
 
                     // The save buttons are disabled when the user lacks the right on the type path
                     // and status path. For license type "Plumbing", review "Annual" and status
@@ -1545,7 +1553,8 @@ namespace Welririx.CDR.TradeLicense
                 }
                 else if (cameFromNextPrevious)
                 {
-                    DisableSaveButton(false);
+                    result += SetAccessOnTabPanes(licenseType, reviewType, review.TradeLicense.TradeStatus.Code);
+                    DisableSaveButton(!CurrentUser.HaveAccRight(AccPath, statusPath));
                 }
             }
             return result;
@@ -1647,6 +1656,7 @@ namespace Welririx.CDR.TradeLicense
 
                                 if (CurrentUser.HaveAccRight(accPath + "/Delete", "CDR/Trade License/Status Codes/License Detail/Delete/Status/" + detail.TradeLicense.TradeStatus.Code))
                                 {
+                                    gs.DeletedKeys = new object[] { key };
                                     result += base.DeleteGridRows(gs, compID);
                                 }
                                 else

@@ -142,8 +142,9 @@ namespace Welririx.CDR.TradeLicense
                             if (!oResult.IsSuccess || oResult.IsNoDataFound)
                             {
                                 string strMsg = Welririx.Core.Business.NullDefault.StringDefault;
-                                oResult += Welririx.Core.ServerApplication.Strings.LoadLocalString(ref strMsg, this, "LoadFailedMSG");
-                                if (oResult.IsSuccess)
+                                Welririx.Core.Result msgResult = Welririx.Core.ServerApplication.Strings.LoadLocalString(ref strMsg, this, "LoadFailedMSG");
+                                oResult += msgResult;
+                                if (msgResult.IsSuccess)
                                 {
                                     strMsg = string.Format(strMsg, ReviewKeys[i].ToString());
                                     OpenMessageBox(strMsg, Welririx.UI.Web.Controls.CmdShowMessageBox.MessageBoxType.Error);
@@ -276,6 +277,7 @@ namespace Welririx.CDR.TradeLicense
             {
                 System.Collections.Generic.HashSet<string> unauthorizedRows = new System.Collections.Generic.HashSet<string>();
                 bool noRows = false;
+                bool recorded = false;
 
                 bool bResolveProblem = false;
 
@@ -385,6 +387,7 @@ namespace Welririx.CDR.TradeLicense
                                     {
                                         break;
                                     }
+                                    recorded = true;
                                 }
                                 else
                                 {
@@ -414,11 +417,12 @@ namespace Welririx.CDR.TradeLicense
                             OpenMessageBox("Following Reveiw(s) do not allow result code (" + review.ReviewResult.Code + ") \n\n" + message);
                         }
 
-                        // UPDATED is set before closing so that the caller is told, through
-                        // CloseView, that at least the save path ran.
+                        // UPDATED is set before closing, when a result was recorded, so that the
+                        // caller is told so through CloseView.
                         if (oResult.IsSuccess)
                         {
-                            this.SaveStateValue(UPDATED, true);
+                            if (recorded)
+                                this.SaveStateValue(UPDATED, true);
                             if (oResult.IsSuccess)
                                 oResult = CloseGroupView();
                         }
@@ -437,6 +441,7 @@ namespace Welririx.CDR.TradeLicense
             {
                 System.Collections.Generic.HashSet<string> unauthorizedRows = new System.Collections.Generic.HashSet<string>();
                 bool noRows = false;
+                bool recorded = false;
 
                 IReview reReview = (IReview)CompList.GetByID(m_LICENSEREREVIEW);
                 if (reReview != null)
@@ -489,6 +494,7 @@ namespace Welririx.CDR.TradeLicense
                                         {
                                             break;
                                         }                                        
+                                        recorded = true;
                                     }
                                     else
                                     {
@@ -518,7 +524,8 @@ namespace Welririx.CDR.TradeLicense
 
                             if (oResult.IsSuccess)
                             {
-                                this.SaveStateValue(UPDATED, true);
+                                if (recorded)
+                                    this.SaveStateValue(UPDATED, true);
                                 if (oResult.IsSuccess)
                                     oResult = CloseModalView("SaveReview", false, false);
                             }
@@ -536,6 +543,7 @@ namespace Welririx.CDR.TradeLicense
             {
                 System.Collections.Generic.HashSet<string> unauthorizedRows = new System.Collections.Generic.HashSet<string>();
                 bool noRows = false;
+                bool recorded = false;
 
                 IReviewCollection reviews = (IReviewCollection)CompList.GetByID(m_LICENSEREVIEWS);
 
@@ -574,6 +582,7 @@ namespace Welririx.CDR.TradeLicense
                                 {
                                     break;
                                 }
+                                recorded = true;
                             }
                             else
                             {
@@ -604,7 +613,8 @@ namespace Welririx.CDR.TradeLicense
 
                     if (oResult.IsSuccess)
                     {
-                        this.SaveStateValue(UPDATED, true);
+                        if (recorded)
+                            this.SaveStateValue(UPDATED, true);
                         if (oResult.IsSuccess)
                             oResult = CloseModalView("SaveReview", false, false);
                     }

@@ -432,8 +432,8 @@ namespace Welririx.CDR.TradeLicense
 			// through to the base delete without the per-detail rights check below.
 			if (gs.ID.IndexOf("gridLicenseDetails") != -1)
 			{
-				// Each deleted key is checked separately. Note that base.DeleteGridRows runs with
-				// the whole GridState once for each permitted key, not only for that one key.
+				// Each deleted key is checked separately, and base.DeleteGridRows is given each
+				// permitted key alone.
 				foreach (int nKey in gs.DeletedKeys)
 				{
 					ILicenseDetail licenseDetail = (ILicenseDetail)NewComponent("Welririx.CDR.TradeLicense.LicenseDetail");
@@ -462,6 +462,7 @@ namespace Welririx.CDR.TradeLicense
 								// also Delete for the license's current status.
 								if (CurrentUser.HaveAccRight(sAccPath + "/Delete", "CDR/Trade License/Status Codes/License Detail/Delete/Status/" + licenseDetail.TradeLicense.TradeStatus.Code))
 								{
+									gs.DeletedKeys = new object[] { nKey };
 									r += base.DeleteGridRows(gs, compID);
 								}
 								else

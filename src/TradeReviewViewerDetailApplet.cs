@@ -129,7 +129,8 @@ namespace Welririx.CDR.TradeLicense
             }
             catch (Exception ex)
             {
-                // On an exception res keeps its last value, which may still be Success.
+                // The caller is told the view failed as well.
+                res = new Result(-1, ResultSeverity.Error, ex.Message, ex);
                 this.OpenErrorBox(ex);
             }
 

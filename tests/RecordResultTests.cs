@@ -119,17 +119,39 @@ namespace Welririx.CDR.TradeLicense.Tests
             Assert.Equal("ALICE", Load<Review>(1002).ResultBy.EmployeeID);
         }
 
-        /// <summary>A code the review type does not allow is refused on the result box and nothing is stored.</summary>
+        /// <summary>A code the review type does not allow is refused on the result box and nothing is stored (the review
+        /// given as an int array of keys).</summary>
         [Fact]
         public void InvalidResultCodeStoresNothing()
         {
-            var rr = Start(Alice, "TradeReviewRecordResultApplet", 1002);
+            var rr = Start(Alice, "TradeReviewRecordResultApplet", new[] { 1002 });
             Result(rr, "ebReviewResult", "FAIL");
             Invoke(rr, "OnClickRecordCodeViolationSaveAndClose");
             var msg = Assert.Single(rr.Commands.OfType<CmdSetValidationMsg>());
             Assert.Equal(("ebReviewResult", "Invalid Review Result"), (msg.ControlId, msg.Message));
             Assert.Equal("~/TradeReviewRecordResult.aspx", Page(rr));
             Assert.Equal("", Load<Review>(1002).ReviewResult.Code.Trim());
+        }
+
+        /// <summary>Next and Previous check the save rights again on a review of the same license and review type.</summary>
+        [Fact]
+        public void NextPreviousKeepSaveButtonsByRights()
+        {
+            var rr = Start(Bob, "TradeReviewRecordResultApplet", 1002);
+            Invoke(rr, "InfoNextButtonClicked", 1007, false);
+            Invoke(rr, "InfoPreviousButtonClicked", 1002, false);
+            Assert.True(rr.Commands.OfType<CmdSetInternalButtonDisabled>().Last(c => c.ButtonId == "btnSaveClose").Disabled);
+        }
+
+        /// <summary>Of several license details selected for deletion, only those the user may delete are deleted.</summary>
+        [Fact]
+        public void LicenseDetailDeleteChecksEachRow()
+        {
+            int refused = RefusedLicenseDetail();
+            var rr = Start(Alice, "TradeReviewRecordResultApplet", 1010);
+            DeleteLicenseDetails(rr, 501, refused);
+            Assert.True(new LicenseDetail { LicenseDetailKey = 501 }.LoadByKey().IsNoDataFound);
+            Assert.False(new LicenseDetail { LicenseDetailKey = refused }.LoadByKey().IsNoDataFound);
         }
 
         /// <summary>A re-review result opens the modal; OK records the result and schedules a new review (one review and a group).</summary>

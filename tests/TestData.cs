@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
@@ -71,6 +72,25 @@ namespace Welririx.CDR.TradeLicense.Tests
             if (!applet.Registry.ContainsKey(name)) applet.Registry[name] = new ControlInfo { Name = name, Bind = bind };
             applet.VContext.ControlValues[name] = value;
             if (bind != null && !(value is GridState)) applet.WriteBind(bind, value, name);
+        }
+
+        /// <summary>A license detail of license 101 whose type (Employees) has no access item, so that its delete is refused.</summary>
+        protected static int RefusedLicenseDetail()
+        {
+            var type = Load<LicenseDetailType>(52);
+            type.AccessId = 0;
+            type.Update();
+            var detail = new LicenseDetail { TradeLicense = Load<TradeLicense>(101), LicenseDetailType = type, Value = "4" };
+            Assert.True(detail.AddLicenseDetail().IsSuccess);
+            return detail.LicenseDetailKey;
+        }
+
+        /// <summary>Deletes license details through the applet's grid delete, as the license details grid does.</summary>
+        protected static Result DeleteLicenseDetails(VisualApplet applet, params int[] keys)
+        {
+            var gs = new GridState("tpgApplViewer8_c_gridLicenseDetails") { DeletedKeys = keys.Cast<object>().ToArray() };
+            var delete = applet.GetType().GetMethod("DeleteGridRows", BindingFlags.NonPublic | BindingFlags.Instance);
+            return (Result)delete.Invoke(applet, new object[] { gs, "Review.TradeLicense.Details" });
         }
 
         /// <summary>The window the browser shows for the applet's session.</summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Xunit;
@@ -61,20 +60,24 @@ namespace Welririx.CDR.TradeLicense.Tests
                 Assert.True(Shown<CmdSetControlAttribute>(a, c => c.ControlId == id && c.Attribute == "Visible" && c.Value));
         }
 
-        /// <summary>A: deleting a license detail needs Delete on the detail type's access path.</summary>
+        /// <summary>A: deleting a license detail needs Delete on the detail type's access path, row by row.</summary>
         [Fact]
         public void ViewReview_LicenseDetailDeleteChecksPerTypeRights()
         {
-            var delete = typeof(TradeReviewViewerApplet).GetMethod("DeleteGridRows", BindingFlags.NonPublic | BindingFlags.Instance);
-            var gs = new GridState("tpgApplViewer8_c_gridLicenseDetails") { DeletedKeys = new object[] { 502 } };
             var b = Start(Viewer, Bob, 1004);
-            delete.Invoke(b, new object[] { gs, "Review.TradeLicense.Details" });
+            DeleteLicenseDetails(b, 502);
             Assert.True(Shown<CmdSetValidationMsg>(b, m => m.Message.Contains("Seating Capacity")));
             Assert.False(new LicenseDetail { LicenseDetailKey = 502 }.LoadByKey().IsNoDataFound);
 
             var a = Start(Viewer, Alice, 1004);
-            Assert.True(((Welririx.Core.Result)delete.Invoke(a, new object[] { gs, "Review.TradeLicense.Details" })).IsSuccess);
+            Assert.True(DeleteLicenseDetails(a, 502).IsSuccess);
             Assert.True(new LicenseDetail { LicenseDetailKey = 502 }.LoadByKey().IsNoDataFound);
+
+            int refused = RefusedLicenseDetail();
+            a = Start(Viewer, Alice, 1001);
+            DeleteLicenseDetails(a, 501, refused);
+            Assert.True(new LicenseDetail { LicenseDetailKey = 501 }.LoadByKey().IsNoDataFound);
+            Assert.False(new LicenseDetail { LicenseDetailKey = refused }.LoadByKey().IsNoDataFound);
         }
 
         /// <summary>B: Save &amp; Close stores the detail and closes the viewer.</summary>
