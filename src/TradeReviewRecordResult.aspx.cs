@@ -1529,19 +1529,19 @@ namespace Welririx.CDR.TradeLicense
 
                 string reviewType = review.ReviewType.Code;
 
-                string AccPath = "CDR/Trade License/License Types/" + licenseType + "/Review/" + reviewType + "/Record Review Results/Record Review Results";
-                string statusPath = @"CDR/Trade License/Status Codes/Review/Record Review Results/View/Status/" + review.TradeLicense.TradeStatus.Code;
-
                 // Tab visibility and the save buttons are recomputed when the
                 // "licenseType/reviewType" pair differs from the stored one, and after a move to
                 // the next or previous review, whose license status may differ.
-                if (CurrentReviewType == null || CurrentReviewType != licenseType + "/" + reviewType)
+                if (CurrentReviewType == null || CurrentReviewType != licenseType + "/" + reviewType || cameFromNextPrevious)
                 {
                     // BaseAccessPath later splits this value on '/' and takes the first two parts.
                     // For "Plumbing/Annual" it yields "CDR/Trade License/License
                     // Types/Plumbing/Review/Annual/Record Review Results/".
                     CurrentReviewType = licenseType + "/" + reviewType;
                     result += SetAccessOnTabPanes(licenseType, reviewType, review.TradeLicense.TradeStatus.Code);
+
+                    string AccPath = "CDR/Trade License/License Types/" + licenseType + "/Review/" + reviewType + "/Record Review Results/Record Review Results";
+                    string statusPath = @"CDR/Trade License/Status Codes/Review/Record Review Results/View/Status/" + review.TradeLicense.TradeStatus.Code;
 
                     // The save buttons are disabled when the user lacks the right on the type path
                     // and status path. For license type "Plumbing", review "Annual" and status
@@ -1550,11 +1550,6 @@ namespace Welririx.CDR.TradeLicense
                     bool tempBool = !CurrentUser.HaveAccRight(AccPath, statusPath);
 
                     DisableSaveButton(tempBool);
-                }
-                else if (cameFromNextPrevious)
-                {
-                    result += SetAccessOnTabPanes(licenseType, reviewType, review.TradeLicense.TradeStatus.Code);
-                    DisableSaveButton(!CurrentUser.HaveAccRight(AccPath, statusPath));
                 }
             }
             return result;
