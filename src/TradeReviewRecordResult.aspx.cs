@@ -339,8 +339,8 @@ namespace Welririx.CDR.TradeLicense
             // own names and have no tpResultInfo pane.
             if (currentPage.Length > 0 && currentPage.CompareTo("TradeReviewRecordResult.aspx") == 0)
             {
-                TradeReviewRecordResult trrr = VContext.Page as TradeReviewRecordResult;
-                TabPane tp = (TabPane)trrr.FindControl("tpResultInfo");
+                TradeReviewRecordResult recordResultPage = VContext.Page as TradeReviewRecordResult;
+                TabPane tp = (TabPane)recordResultPage.FindControl("tpResultInfo");
                 foreach (Control c in tp.Controls)
                 {
                     TabPage page = c as TabPage;
@@ -941,13 +941,13 @@ namespace Welririx.CDR.TradeLicense
         public Result OnClose()
         {
             bool close = true;
-            object[] objecValues = new object[1];
-            if (objecValues != null)
+            object[] objectValues = new object[1];
+            if (objectValues != null)
             {
                 // Tells the caller whether anything was saved, so it can decide to refresh.
-                objecValues[0] = (bool)GetStateValue(UPDATED);
+                objectValues[0] = (bool)GetStateValue(UPDATED);
             }
-            return CloseView(close, objecValues);
+            return CloseView(close, objectValues);
         }
         #endregion
 
@@ -1388,8 +1388,8 @@ namespace Welririx.CDR.TradeLicense
                     "Status",
                     reviewStatus);
 
-                string conditionsAppletName = "gridLicenseDetails";
-                Grid licenseDetailsGrid = (Grid)FindControl(GetDecoratedName(conditionsAppletName));
+                string licenseDetailsGridId = "gridLicenseDetails";
+                Grid licenseDetailsGrid = (Grid)FindControl(GetDecoratedName(licenseDetailsGridId));
                 if (licenseDetailsGrid != null)
                 {
                     licenseDetailsGrid.ViewAccessID = viewAccess ? 0 : -1; //View
@@ -1399,12 +1399,12 @@ namespace Welririx.CDR.TradeLicense
                 else
                 {
                     // Try to get the state objects instead and set
-                    GridState state = GetControlValueContaining<GridState>(GetDecoratedName(conditionsAppletName));
+                    GridState state = GetControlValueContaining<GridState>(GetDecoratedName(licenseDetailsGridId));
                     if (state != null)
                     {
                         state.CanDelete = deleteAccess;
                         state.CanAdd = addAccess;
-                        result += ShowControl(GetDecoratedName(conditionsAppletName) + "_Outer", viewAccess);
+                        result += ShowControl(GetDecoratedName(licenseDetailsGridId) + "_Outer", viewAccess);
                     }
                 }
             }
@@ -1492,9 +1492,9 @@ namespace Welririx.CDR.TradeLicense
                     "Status",
                     reviewStatus);
 
-                string reviewDetailsApplet = "gridReviewDetails";
+                string reviewDetailsGridId = "gridReviewDetails";
 
-                Grid reviewDetailsGrid = (Grid)FindControl(GetDecoratedName(reviewDetailsApplet));
+                Grid reviewDetailsGrid = (Grid)FindControl(GetDecoratedName(reviewDetailsGridId));
 
                 if (reviewDetailsGrid != null)
                 {
@@ -1504,12 +1504,12 @@ namespace Welririx.CDR.TradeLicense
                 }
                 else
                 {
-                    GridState state = GetControlValueContaining<GridState>(GetDecoratedName(reviewDetailsApplet));
+                    GridState state = GetControlValueContaining<GridState>(GetDecoratedName(reviewDetailsGridId));
                     if (state != null)
                     {
                         state.CanDelete = deleteAccess;
                         state.CanAdd = addAccess;
-                        result += ShowControl(GetDecoratedName(reviewDetailsApplet) + "_Outer", viewAccess);
+                        result += ShowControl(GetDecoratedName(reviewDetailsGridId) + "_Outer", viewAccess);
                     }
                 }
             }
@@ -1547,9 +1547,9 @@ namespace Welririx.CDR.TradeLicense
                     // and status path. For license type "Plumbing", review "Annual" and status
                     // "ACT", the paths end ".../Plumbing/Review/Annual/Record Review
                     // Results/Record Review Results" and ".../View/Status/ACT".
-                    bool tempBool = !CurrentUser.HaveAccRight(AccPath, statusPath);
+                    bool disableSave = !CurrentUser.HaveAccRight(AccPath, statusPath);
 
-                    DisableSaveButton(tempBool);
+                    DisableSaveButton(disableSave);
                 }
             }
             return result;
@@ -1586,23 +1586,23 @@ namespace Welririx.CDR.TradeLicense
             // Each tab of tpResultInfo is shown according to the matching view right on the type
             // path and on the status path. tpgApplViewer8 is the tab tied to the View License
             // Details right.
-            bool tempBool = CurrentUser.HaveAccRight(sAccPath + "View License Details/View License Details", sAppPath + "View License Details/View/Status/" + licenseStatus);
-            result += Page.AddCommand(new CmdShowTab("tpResultInfo", "tpgApplViewer8", tempBool));
+            bool showTab = CurrentUser.HaveAccRight(sAccPath + "View License Details/View License Details", sAppPath + "View License Details/View/Status/" + licenseStatus);
+            result += Page.AddCommand(new CmdShowTab("tpResultInfo", "tpgApplViewer8", showTab));
 
-            tempBool = CurrentUser.HaveAccRight(sAccPath + "View Attachments/View Attachments", sAppPath + "View Attachments/View/Status/" + licenseStatus);
-            result += Page.AddCommand(new CmdShowTab("tpResultInfo", "tpgAttachments", tempBool));
+            showTab = CurrentUser.HaveAccRight(sAccPath + "View Attachments/View Attachments", sAppPath + "View Attachments/View/Status/" + licenseStatus);
+            result += Page.AddCommand(new CmdShowTab("tpResultInfo", "tpgAttachments", showTab));
 
-            tempBool = CurrentUser.HaveAccRight(sAccPath + "View Conditions/View Conditions/View Conditions", sAppPath + "View Conditions/View Conditions/View/Status/" + licenseStatus);
-            result += Page.AddCommand(new CmdShowTab("tpResultInfo", "tpgConditions", tempBool));
+            showTab = CurrentUser.HaveAccRight(sAccPath + "View Conditions/View Conditions/View Conditions", sAppPath + "View Conditions/View Conditions/View/Status/" + licenseStatus);
+            result += Page.AddCommand(new CmdShowTab("tpResultInfo", "tpgConditions", showTab));
 
-            tempBool = CurrentUser.HaveAccRight(sAccPath + "View Log/View Log/View Log", sAppPath + "View Log/View Log/View/Status/" + licenseStatus);
-            result += Page.AddCommand(new CmdShowTab("tpResultInfo", "tpgLog", tempBool));
+            showTab = CurrentUser.HaveAccRight(sAccPath + "View Log/View Log/View Log", sAppPath + "View Log/View Log/View/Status/" + licenseStatus);
+            result += Page.AddCommand(new CmdShowTab("tpResultInfo", "tpgLog", showTab));
             
-            tempBool = CurrentUser.HaveAccRight(sAccPath + "View Review Details/View Review Details", sAppPath + "View Review Details/View/Status/" + licenseStatus);
-            result += Page.AddCommand(new CmdShowTab("tpResultInfo", "tpgReviewDetailsPage", tempBool));
+            showTab = CurrentUser.HaveAccRight(sAccPath + "View Review Details/View Review Details", sAppPath + "View Review Details/View/Status/" + licenseStatus);
+            result += Page.AddCommand(new CmdShowTab("tpResultInfo", "tpgReviewDetailsPage", showTab));
 
-            tempBool = CurrentUser.HaveAccRight(sAccPath + "View Problems/View Problems/View Problems", sAppPath + "View Problems/View Problems/View/Status/" + licenseStatus);
-            result += Page.AddCommand(new CmdShowTab("tpResultInfo", "tpgProblems", tempBool));
+            showTab = CurrentUser.HaveAccRight(sAccPath + "View Problems/View Problems/View Problems", sAppPath + "View Problems/View Problems/View/Status/" + licenseStatus);
+            result += Page.AddCommand(new CmdShowTab("tpResultInfo", "tpgProblems", showTab));
 
             return result;
         }
