@@ -216,7 +216,7 @@ namespace Welririx.CDR.TradeLicense
 			// Defaults IsZoomView to false so that OnPlanRecordResults can unbox it with a cast.
 			// Values set by InitView(params) are not overwritten.
 			if (GetStateValue("IsZoomView") == null)
-				SaveStateValue("IsZoomView", (false));
+				SaveStateValue("IsZoomView", false);
 
 			#region check template
 			ITemplateSetup tmpl = (ITemplateSetup)CompList.GetByID(m_TMPL);
@@ -254,7 +254,7 @@ namespace Welririx.CDR.TradeLicense
 			// An empty array routes into the window-opening branch of InitView(params).
 			r = InitView(new object[0]);
 			if (VContext.SourceID != null && VContext.SourceID.Contains("gRevStatus"))
-				SaveStateValue("IsCheckStatusGrid", (true));
+				SaveStateValue("IsCheckStatusGrid", true);
 			return r;
 		}
 		public Result InitView(params object[] val)
@@ -269,7 +269,7 @@ namespace Welririx.CDR.TradeLicense
 				if (val.Length == 0 || val.Length > 2)
 				{
 					if (GetStateValue("IsZoomView") == null)
-						SaveStateValue("IsZoomView", (false));
+						SaveStateValue("IsZoomView", false);
 					#region template check
 					ITemplateSetup tmpl = (ITemplateSetup)CompList.GetByID(m_TMPL);
 					if (tmpl != null)
@@ -328,14 +328,14 @@ namespace Welririx.CDR.TradeLicense
 				// The review is registered empty here. Its key is assigned later in InitView(int)
 				// or in the Next/Previous handlers.
 				CompList.Add("Welririx.CDR.TradeLicense.Review", m_REV);
-				ITemplateSetup ITemplateSetup = (ITemplateSetup)NewComponent("Welririx.CDR.TemplateSetup", Context.CurrentUser);
-				if (ITemplateSetup != null)
+				ITemplateSetup tmpl = (ITemplateSetup)NewComponent("Welririx.CDR.TemplateSetup", Context.CurrentUser);
+				if (tmpl != null)
 				{
 					// The template setup is loaded by product family. If NewComponent returns
 					// null, no template is registered, and InitView then opens no window.
-					ITemplateSetup.PrimaryKey = CDRProductFamily.TradeLicense;
-					ITemplateSetup.LoadByKey();
-					CompList.Add(ITemplateSetup, m_TMPL);
+					tmpl.PrimaryKey = CDRProductFamily.TradeLicense;
+					tmpl.LoadByKey();
+					CompList.Add(tmpl, m_TMPL);
 				}
 			}
 			return r;
@@ -796,26 +796,26 @@ namespace Welririx.CDR.TradeLicense
 				}
 				if (!bExists)
 				{
-					IReviewDetail ld = (IReviewDetail)NewComponent("Welririx.CDR.TradeLicense.ReviewDetail");
-					ld.ReviewDetailType.ReviewDetailTypeKey = nReviewDetailTypeKey;
-					ld.Review.ReviewKey = rev.ReviewKey;
+					IReviewDetail rd = (IReviewDetail)NewComponent("Welririx.CDR.TradeLicense.ReviewDetail");
+					rd.ReviewDetailType.ReviewDetailTypeKey = nReviewDetailTypeKey;
+					rd.Review.ReviewKey = rev.ReviewKey;
 					// The result of BeginTransaction is overwritten by Add, so a failed begin is
 					// not detected here.
-					r = ld.BeginTransaction();
-					r = ld.Add();
+					r = rd.BeginTransaction();
+					r = rd.Add();
 
 					if (r.IsSuccess)
 					{
 						// On success the transaction is committed before the detail joins the
 						// in-memory list. On failure it is rolled back and the list stays
 						// unchanged.
-						ld.CommitTransaction();
-						rev.ReviewDetails.Add(ld);
+						rd.CommitTransaction();
+						rev.ReviewDetails.Add(rd);
 						gs.Refresh(true);
 					}
 					else
 					{
-						ld.RollBackTransaction();
+						rd.RollBackTransaction();
 					}
 				}
 			}
@@ -1022,12 +1022,12 @@ namespace Welririx.CDR.TradeLicense
 
 
 				string sGridId = "gridReviewDetails";
-				Grid licGrid = (Grid)FindControl(GetDecoratedName(sGridId));
-				if (licGrid != null)
+				Grid revGrid = (Grid)FindControl(GetDecoratedName(sGridId));
+				if (revGrid != null)
 				{
-					licGrid.ViewAccessID = bViewAccess ? 0 : -1;
-					licGrid.DeleteAccessID = bDeleteAccess ? 0 : -1;
-					licGrid.AddAccessID = bAddAccess ? 0 : -1;
+					revGrid.ViewAccessID = bViewAccess ? 0 : -1;
+					revGrid.DeleteAccessID = bDeleteAccess ? 0 : -1;
+					revGrid.AddAccessID = bAddAccess ? 0 : -1;
 				}
 				else
 				{
@@ -1087,9 +1087,9 @@ namespace Welririx.CDR.TradeLicense
 			bool bShow;
 			string basePath = "CDR/Trade License/License Types/" + licenseType + "/Review/" + revType + "/View Review/";
 			string compPath = "CDR/Trade License/Status Codes/" + "Review/View Review/";
-			// Despite its name, this flag becomes true once any tab is visible. If it is still
-			// false at the end, every tab is hidden.
-			bool bAllHidden = false;
+			// This flag becomes true once any tab is visible. If it is still false at the end,
+			// every tab is hidden.
+			bool bAnyShown = false;
 
 			// Each tab needs the type right under basePath and the matching status right under
 			// compPath. Both path shapes must match the access tree exactly.
@@ -1097,60 +1097,60 @@ namespace Welririx.CDR.TradeLicense
 			r += Page.AddCommand(new CmdShowTab("tpReviewApplInfo", "tpgReviewDetailsPage", bShow)); //Review Details
 			if (bShow)
 			{
-				bAllHidden = true;
+				bAnyShown = true;
 			}
 			bShow = CurrentUser.HaveAccRight(basePath + "View License Details/View License Details", compPath + "View License Details/View/Status/" + licenseStatus);
 			r += Page.AddCommand(new CmdShowTab("tpReviewApplInfo", "tpgApplViewer8", bShow)); //License Details
 			if (bShow)
 			{
-				bAllHidden = true;
+				bAnyShown = true;
 			}
 			bShow = CurrentUser.HaveAccRight(basePath + "View Attachments/View Attachments", compPath + "View Attachments/View/Status/" + licenseStatus);
 			r += Page.AddCommand(new CmdShowTab("tpReviewApplInfo", "tabPage6", bShow)); //Attachments
 			if (bShow)
 			{
-				bAllHidden = true;
+				bAnyShown = true;
 			}
 			bShow = CurrentUser.HaveAccRight(basePath + "View Log/View Log/View Log", compPath + "View Log/View Log/View/Status/" + licenseStatus);
 			r += Page.AddCommand(new CmdShowTab("tpReviewApplInfo", "tabPage7", bShow)); //Log
 			if (bShow)
 			{
-				bAllHidden = true;
+				bAnyShown = true;
 			}
 			bShow = CurrentUser.HaveAccRight(basePath + "View Results/View Results", compPath + "View Results/View/Status/" + licenseStatus);
 			r += Page.AddCommand(new CmdShowTab("tpReviewApplInfo", "tabPage4", bShow)); //Results
 			if (bShow)
 			{
-				bAllHidden = true;
+				bAnyShown = true;
 			}
 			bShow = CurrentUser.HaveAccRight(basePath + "View Problems/View Problems/View Problems", compPath + "View Problems/View Problems/View/Status/" + licenseStatus);
 			r += Page.AddCommand(new CmdShowTab("tpReviewApplInfo", "tabPage5", bShow)); //Problems
 			if (bShow)
 			{
-				bAllHidden = true;
+				bAnyShown = true;
 			}
 			bShow = CurrentUser.HaveAccRight(basePath + "View License Information/View License Information", compPath + "View License Information/View/Status/" + licenseStatus);
 			r += Page.AddCommand(new CmdShowTab("tpReviewApplInfo", "tabPage2", bShow)); //License Information
 			if (bShow)
 			{
-				bAllHidden = true;
+				bAnyShown = true;
 			}
 			bShow = CurrentUser.HaveAccRight(basePath + "View License Review/View License Review", compPath + "View License Review/View/Status/" + licenseStatus);
 			r += Page.AddCommand(new CmdShowTab("tpReviewApplInfo", "tabPage1", bShow)); //Info
 			if (bShow)
 			{
-				bAllHidden = true;
+				bAnyShown = true;
 			}
 			bShow = CurrentUser.HasAccess("CDR", "Trade License", "License Types", licenseType, "Review", revType, "View Review", "View History", "View History") &&
 				CurrentUser.HasAccess("CDR", "Trade License", "Status Codes", "Review", "View Review", "View History", "View", "Status", licenseStatus);
 			r += Page.AddCommand(new CmdShowTab("tpReviewApplInfo", "tabHistory", bShow)); //History
 			if (bShow)
 			{
-				bAllHidden = true;
+				bAnyShown = true;
 			}
 			// When no tab is visible, the placeholder tab is shown and selected, and the Reports
 			// button is disabled. Otherwise the placeholder is hidden.
-			if (bAllHidden)
+			if (bAnyShown)
 			{
 				r += Page.AddCommand(new CmdShowTab("tpReviewApplInfo", "tabPageHidden", false));
 			}
