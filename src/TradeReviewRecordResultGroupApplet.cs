@@ -1,6 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
+
 namespace Welririx.CDR.TradeLicense
 { 
-    public class TradeReviewRecordResultGroupApplet : Welririx.UI.Web.ChildVisualApplet
+    public class TradeReviewRecordResultGroupApplet : ChildVisualApplet
     {
         private const string REVIEWCOLLECTIONMONIKER = "Welririx.CDR.TradeLicense.ReviewCollection";
         private const string REVIEWMONIKER = "Welririx.CDR.TradeLicense.Review";            
@@ -32,9 +41,9 @@ namespace Welririx.CDR.TradeLicense
             }
 
         }
-        protected override Welririx.Core.Result RetrieveStateSettings()
+        protected override Result RetrieveStateSettings()
         {
-            Welririx.Core.Result oResult = base.RetrieveStateSettings();
+            Result oResult = base.RetrieveStateSettings();
             return oResult;
         }
 
@@ -52,33 +61,33 @@ namespace Welririx.CDR.TradeLicense
         /// <summary>
         /// set result save button's status
         /// </summary>
-        private Welririx.Core.Result DisableSaveButton(bool Disable)
+        private Result DisableSaveButton(bool Disable)
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
+            Result oResult = Result.Success;
 
             string strResultControlValue = (string)GetControlValueContaining("ebRevResult");
-            oResult += Page.AddCommand(new Welririx.UI.Web.Controls.CmdSetInternalButtonDisabled("nbReviewResults", "nbSave", Disable));
+            oResult += Page.AddCommand(new CmdSetInternalButtonDisabled("nbReviewResults", "nbSave", Disable));
             return oResult;
         }
 
-        protected override Welririx.Core.Result SetDefaultValues()
+        protected override Result SetDefaultValues()
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
+            Result oResult = Result.Success;
             oResult += base.SetDefaultValues();
             if (oResult.IsSuccess)
             {
                 SaveStateValue(UPDATED, false);
                 // Five working components are registered by id; the handlers fetch them through
                 // CompList and do nothing when one is missing.
-                IReview pobjReview = (IReview)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.TradeLicense.Review", null, CurrentUser);
-                if (pobjReview != null)
-                    CompList.Add(pobjReview, m_LICENSEREREVIEW);
+                IReview pobjReReview = (IReview)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.Review", null, CurrentUser);
+                if (pobjReReview != null)
+                    CompList.Add(pobjReReview, m_LICENSEREREVIEW);
 
-                IReviewProblem oReviewProblem = (IReviewProblem)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ReviewProblem", null, CurrentUser);
+                IReviewProblem oReviewProblem = (IReviewProblem)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ReviewProblem", null, CurrentUser);
                 if (oReviewProblem != null)
                     CompList.Add(oReviewProblem, m_LICENSECOMPLIANCEINFO);
 
-                IReviewProblemCollection oReviewProblemCollection = (IReviewProblemCollection)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ReviewProblemCollection", null, CurrentUser);
+                IReviewProblemCollection oReviewProblemCollection = (IReviewProblemCollection)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ReviewProblemCollection", null, CurrentUser);
                 if (oReviewProblemCollection != null)
                     CompList.Add(oReviewProblemCollection, m_LICENSEREVIEWPROBLEMINFO);
 
@@ -86,9 +95,9 @@ namespace Welririx.CDR.TradeLicense
                 if (pobjReviewCollection != null)
                     CompList.Add(pobjReviewCollection, m_LICENSEREVIEWS);
 
-                IReview pobjReview1 = (IReview)NewComponent(REVIEWMONIKER);
-                if (pobjReview1 != null)
-                    CompList.Add(pobjReview1, m_LICENSEREVIEW);
+                IReview pobjReview = (IReview)NewComponent(REVIEWMONIKER);
+                if (pobjReview != null)
+                    CompList.Add(pobjReview, m_LICENSEREVIEW);
             }
 
             return oResult;
@@ -98,32 +107,32 @@ namespace Welririx.CDR.TradeLicense
         /// Initialize this Applet to display a Group Record Result
         /// </summary>
         /// <param name="ReviewKeys">The Review records to be processed together</param>
-        public Welririx.Core.Result InitView(object[] ReviewKeys)
+        public Result InitView(object[] ReviewKeys)
         {
-            System.Collections.Generic.IList<int> o = new System.Collections.Generic.List<int>();
+            IList<int> keys = new List<int>();
             foreach (object key in ReviewKeys)
             {
                 // Each key goes through CastToInt before the int[] overload runs, so both entry
                 // points share one load path.
-                o.Add(Welririx.Core.Converter.CastToInt(key));
+                keys.Add(Converter.CastToInt(key));
             }            
-            return InitView(System.Linq.Enumerable.ToArray(o));
+            return InitView(keys.ToArray());
         }    
 
         /// <summary>
         /// Initialize this Applet to display a Group Record Result
         /// </summary>
         /// <param name="ReviewKeys">The Review records to be processed together</param>
-        public Welririx.Core.Result InitView(int[] ReviewKeys)
+        public Result InitView(int[] ReviewKeys)
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
+            Result oResult = Result.Success;
             try
             {
                 IReviewCollection reviews = (IReviewCollection)CompList.GetByID(m_LICENSEREVIEWS);
 
                 IReview review = (IReview)CompList.GetByID(m_LICENSEREVIEW);
 
-                bool bAbortInit = true;
+                bool bOpenWindow = true;
 
                 if (reviews != null && review != null)
                 {
@@ -141,17 +150,16 @@ namespace Welririx.CDR.TradeLicense
                             // oResult now carries the failure, so the window is not opened below.
                             if (!oResult.IsSuccess || oResult.IsNoDataFound)
                             {
-                                string strMsg = Welririx.Core.Business.NullDefault.StringDefault;
-                                Welririx.Core.Result msgResult = Welririx.Core.ServerApplication.Strings.LoadLocalString(ref strMsg, this, "LoadFailedMSG");
+                                string strMsg = NullDefault.StringDefault;
+                                Result msgResult = ServerApplication.Strings.LoadLocalString(ref strMsg, this, "LoadFailedMSG");
                                 oResult += msgResult;
                                 if (msgResult.IsSuccess)
                                 {
                                     strMsg = string.Format(strMsg, ReviewKeys[i].ToString());
-                                    OpenMessageBox(strMsg, Welririx.UI.Web.Controls.CmdShowMessageBox.MessageBoxType.Error);
-                                    // Despite its name, bAbortInit true means "open the window".
-                                    // Setting it false here, together with the break, keeps the
-                                    // group window closed after the error box is shown.
-                                    bAbortInit = false;
+                                    OpenMessageBox(strMsg, CmdShowMessageBox.MessageBoxType.Error);
+                                    // Setting the flag false here, together with the break, keeps
+                                    // the group window closed after the error box is shown.
+                                    bOpenWindow = false;
                                     break;
                                 }
                                 else
@@ -169,7 +177,7 @@ namespace Welririx.CDR.TradeLicense
                     {
                         // Reached with true only when every key loaded, or when no keys were given
                         // at all, in which case the window opens on an empty group.
-                        if (bAbortInit) // no issue, OR, error but not a stopper
+                        if (bOpenWindow) // no issue, OR, error but not a stopper
                         {
                             this.SaveStateValue("CurrentPage", "TradeReviewRecordResultGroup.aspx");
                             oResult = OpenWindow(this.PagePath + "/TradeReviewRecordResultGroup.aspx", 800, 514);
@@ -177,7 +185,7 @@ namespace Welririx.CDR.TradeLicense
                     }
                 }
             }
-            catch (System.Exception exc)
+            catch (Exception exc)
             {
                 OpenErrorBox(exc);
             }
@@ -189,9 +197,9 @@ namespace Welririx.CDR.TradeLicense
         /// <summary>
         /// Set Access based on Review Type
         /// </summary>
-        private Welririx.Core.Result SetAccessFromReviewType()
+        private Result SetAccessFromReviewType()
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
+            Result oResult = Result.Success;
             IReviewCollection reviews = (IReviewCollection)CompList.GetByID(m_LICENSEREVIEWS);
             if (reviews != null)
             {
@@ -218,9 +226,9 @@ namespace Welririx.CDR.TradeLicense
         /// <summary>
         /// The initial load of this Applet
         /// </summary>
-        protected override Welririx.Core.Result InitialLoad()
+        protected override Result InitialLoad()
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
+            Result oResult = Result.Success;
             string strCurrentPage = "";
             strCurrentPage = (string)GetStateValue("CurrentPage");
 
@@ -230,10 +238,10 @@ namespace Welririx.CDR.TradeLicense
             // when the reschedule or resolve dialogs are showing.
             if (strCurrentPage.Length > 0 && strCurrentPage.CompareTo("TradeReviewRecordResultGroup.aspx") == 0)
             {
-                this.PageValidationMode = Welririx.UI.Web.PageValidationMode.None;
+                this.PageValidationMode = PageValidationMode.None;
 
                 // SwapView
-                Welririx.UI.Web.Controls.CmdSwapView cmdSwap;
+                CmdSwapView cmdSwap;
 			    if (DisplayViolations)
                     this.SwapView("uccSwap", this.PagePath + "/TradeReviewRecordResultProblemGrid.ascx", out cmdSwap);
 			    else                    
@@ -247,12 +255,12 @@ namespace Welririx.CDR.TradeLicense
             return oResult;
         }
 
-        public Welririx.Core.Result OnResultCodePopup()
+        public Result OnResultCodePopup()
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
+            Result oResult = Result.Success;
 
             IReviewCollection oReviewCollection = (IReviewCollection)CompList.GetByID(m_LICENSEREVIEWS);
-            IReviewResult oReviewResult = (IReviewResult)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ReviewResult", null, CurrentUser);
+            IReviewResult oReviewResult = (IReviewResult)ServerApplication.NewComponent("Welririx.CDR.TradeLicense.ReviewResult", null, CurrentUser);
             if (oReviewResult != null)
             {
                 oReviewResult.Code = (string)GetControlValueContaining("ebRevResult");
@@ -262,20 +270,20 @@ namespace Welririx.CDR.TradeLicense
             // key, so PopupClosed can write the chosen code back into it.
             VContext.Session[SessionPopupSource] = VContext.SourceID;
 
-            oResult = CallChildApplet("Welririx.CDR.TradeLicense.TradeReviewResultCodePopupApplet", new Welririx.UI.Web.Events.EventDelegate(PopupClosed), oReviewResult, oReviewCollection);
+            oResult = CallChildApplet("Welririx.CDR.TradeLicense.TradeReviewResultCodePopupApplet", new EventDelegate(PopupClosed), oReviewResult, oReviewCollection);
 
             return oResult;
         }
 
 
 
-        public Welririx.Core.Result OnRecordResultSave()
+        public Result OnRecordResultSave()
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
+            Result oResult = Result.Success;
 
             if (ValidatePageControls())
             {
-                System.Collections.Generic.HashSet<string> unauthorizedRows = new System.Collections.Generic.HashSet<string>();
+                HashSet<string> unauthorizedRows = new HashSet<string>();
                 bool noRows = false;
                 bool recorded = false;
 
@@ -357,9 +365,9 @@ namespace Welririx.CDR.TradeLicense
                             // A review whose type does not allow the chosen result code is listed
                             // in the message and skipped. It is neither recorded nor counted as
                             // unauthorized.
-                            if (Welririx.CDR.CDRUtils.ValidateFilterCode(
-                                Welririx.CDR.CDRProductFamily.TradeLicense,
-                                Welririx.CDR.CDRFilterCodeGroupType.Result,
+                            if (CDRUtils.ValidateFilterCode(
+                                CDRProductFamily.TradeLicense,
+                                CDRFilterCodeGroupType.Result,
                                 rv.ReviewType.ReviewTypeKey,
                                 review.ReviewResult.Code,
                                 CurrentUser))
@@ -432,14 +440,14 @@ namespace Welririx.CDR.TradeLicense
             return oResult;
         }
 
-        public Welririx.Core.Result OnReReviewOkay()
+        public Result OnReReviewOkay()
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
+            Result oResult = Result.Success;
             bool bValidatedClient = true;
 
             if (ValidatePageControls() && bValidatedClient)
             {
-                System.Collections.Generic.HashSet<string> unauthorizedRows = new System.Collections.Generic.HashSet<string>();
+                HashSet<string> unauthorizedRows = new HashSet<string>();
                 bool noRows = false;
                 bool recorded = false;
 
@@ -471,9 +479,9 @@ namespace Welririx.CDR.TradeLicense
                                 rv.ProcessCollectionsRecursively = true;
 
                                 #region Apply to a Filter Code
-                                if (Welririx.CDR.CDRUtils.ValidateFilterCode(
-                                    Welririx.CDR.CDRProductFamily.TradeLicense,
-                                    Welririx.CDR.CDRFilterCodeGroupType.Result,
+                                if (CDRUtils.ValidateFilterCode(
+                                    CDRProductFamily.TradeLicense,
+                                    CDRFilterCodeGroupType.Result,
                                     rv.ReviewType.ReviewTypeKey,
                                     review.ReviewResult.Code,
                                     CurrentUser))
@@ -536,12 +544,12 @@ namespace Welririx.CDR.TradeLicense
             return oResult;
         }
 
-        public Welririx.Core.Result OnResolveOkay()
+        public Result OnResolveOkay()
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
+            Result oResult = Result.Success;
             if (ValidatePageControls())
             {
-                System.Collections.Generic.HashSet<string> unauthorizedRows = new System.Collections.Generic.HashSet<string>();
+                HashSet<string> unauthorizedRows = new HashSet<string>();
                 bool noRows = false;
                 bool recorded = false;
 
@@ -558,9 +566,9 @@ namespace Welririx.CDR.TradeLicense
                     {
                         rv.ProcessCollectionsRecursively = true;
                         #region Apply to a Filter Code
-                        if (Welririx.CDR.CDRUtils.ValidateFilterCode(
-                            Welririx.CDR.CDRProductFamily.TradeLicense,
-                            Welririx.CDR.CDRFilterCodeGroupType.Result,
+                        if (CDRUtils.ValidateFilterCode(
+                            CDRProductFamily.TradeLicense,
+                            CDRFilterCodeGroupType.Result,
                             rv.ReviewType.ReviewTypeKey,
                             review.ReviewResult.Code,
                             CurrentUser))
@@ -623,9 +631,9 @@ namespace Welririx.CDR.TradeLicense
             return oResult;
         }
 
-        public Welririx.Core.Result SaveReview(bool bLicenseDefault, bool bCloseStatus)
+        public Result SaveReview(bool bLicenseDefault, bool bCloseStatus)
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
+            Result oResult = Result.Success;
 
             // The arguments are not read. The only effect is to disable the Save button, and the
             // result is always success.
@@ -633,11 +641,11 @@ namespace Welririx.CDR.TradeLicense
             return oResult;
         }
 
-        public Welririx.Core.Result PopupClosed(params object[] info)
+        public Result PopupClosed(params object[] info)
         {
             // Only a grid-state reply is acted on. The stored source control id is removed before
             // use so that a second callback cannot write to the same control.
-            if (info != null && info.Length > 0 && info[0] is Welririx.UI.Web.Controls.GridState)
+            if (info != null && info.Length > 0 && info[0] is GridState)
             {
                 if (VContext.Session[SessionPopupSource] != null)
                 {
@@ -647,17 +655,17 @@ namespace Welririx.CDR.TradeLicense
 
                     VContext.Session.Remove(SessionPopupSource);
 
-                    Welririx.UI.Web.Controls.GridState g = info[0] as Welririx.UI.Web.Controls.GridState;
+                    GridState g = info[0] as GridState;
 
                     if (g.SelectedKey != null)
-                        return SetControlValue(sourceKey, Welririx.Core.Converter.CastToString(g.SelectedKey));
+                        return SetControlValue(sourceKey, Converter.CastToString(g.SelectedKey));
                 }
             }
 
-            return Welririx.Core.Result.Success;
+            return Result.Success;
         }
 
-        public Welririx.Core.Result OnCancelClick()
+        public Result OnCancelClick()
         {
             // This cast assumes UPDATED was seeded by SetDefaultValues; a missing value would fail
             // the unboxing.
@@ -665,7 +673,7 @@ namespace Welririx.CDR.TradeLicense
             return CloseModalView(bUpdated);
         }
 
-        public Welririx.Core.Result CloseGroupView()
+        public Result CloseGroupView()
         {
             // The UPDATED flag is passed so that the parent knows whether any result was recorded.
             return CloseView(true, (bool)GetStateValue(UPDATED));
@@ -674,13 +682,13 @@ namespace Welririx.CDR.TradeLicense
         /*
          * To resolve problems click Button - nbResolve
          */
-        public Welririx.Core.Result OnClickResolveProblems()
+        public Result OnClickResolveProblems()
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
-            Welririx.UI.Web.Controls.GridState grdProblemState = GetControlValue(this.GetDecoratedName("gReviewProblems")) as Welririx.UI.Web.Controls.GridState;
+            Result oResult = Result.Success;
+            GridState grdProblemState = GetControlValue(this.GetDecoratedName("gReviewProblems")) as GridState;
             if (grdProblemState != null && grdProblemState.SelectedRows.Count > 0)
             {
-                oResult = CallChildApplet("Welririx.CDR.TradeLicense.TradeResolveReviewProblemApplet", new Welririx.UI.Web.Events.EventDelegate(UpdateReviewProblemsResolutionStatus));
+                oResult = CallChildApplet("Welririx.CDR.TradeLicense.TradeResolveReviewProblemApplet", new EventDelegate(UpdateReviewProblemsResolutionStatus));
             }
             else
             {
@@ -692,24 +700,24 @@ namespace Welririx.CDR.TradeLicense
         /*
          * Update Review Problem Resolution Status 
          */
-        public Welririx.Core.Result UpdateReviewProblemsResolutionStatus(params object[] obj)
+        public Result UpdateReviewProblemsResolutionStatus(params object[] obj)
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
+            Result oResult = Result.Success;
             // obj is read positionally: [0] resolution date (DateTime), [1] code, [2] resolved-by,
             // [3] version, [4] comments. Only obj.Length > 0 is checked, so fewer than five
             // entries would throw at the later indexes.
             if (obj != null && obj.Length > 0)
             {
-                Welririx.UI.Web.Controls.GridState grdProblemState = GetControlValue(this.GetDecoratedName("gReviewProblems")) as Welririx.UI.Web.Controls.GridState;
+                GridState grdProblemState = GetControlValue(this.GetDecoratedName("gReviewProblems")) as GridState;
                 if (grdProblemState != null && grdProblemState.SelectedRows.Count > 0)
                 {
-                    Welririx.UI.Web.Controls.GridState.GridRowCollection rows = grdProblemState.SelectedRows;
+                    GridState.GridRowCollection rows = grdProblemState.SelectedRows;
                     IReviewProblemCollection oReviewProblemCollection = (IReviewProblemCollection)NewComponent("Welririx.CDR.TradeLicense.ReviewProblemCollection", CurrentUser);
                     if (oReviewProblemCollection != null)
                     {
-                        foreach (Welririx.UI.Web.Controls.GridState.GridRow row in rows)
+                        foreach (GridState.GridRow row in rows)
                         {
-                            Welririx.UI.Web.Controls.GridState.GridCell c = row.Cells[0];
+                            GridState.GridCell c = row.Cells[0];
                             // The first cell of each selected row must be bound to
                             // ReviewProblemKey. A row without that binding, or an earlier failure,
                             // ends the loop, leaving only the rows before it for the bulk update.
@@ -718,32 +726,32 @@ namespace Welririx.CDR.TradeLicense
                                 IReviewProblem oReviewProblem = (IReviewProblem)NewComponent("Welririx.CDR.TradeLicense.ReviewProblem", CurrentUser);
                                 if (oReviewProblem != null)
                                 {
-                                    oReviewProblem.ReviewProblemKey = Welririx.Core.Converter.CastToInt(c.Value);
+                                    oReviewProblem.ReviewProblemKey = Converter.CastToInt(c.Value);
                                     oResult += oReviewProblem.LoadByKey();
                                     if (oResult.IsSuccess)
                                     {
-                                        System.DateTime dtResolutionDate = (System.DateTime)obj[0];
-                                        string strResolutionCode = Welririx.Core.Converter.CastToString(obj[1]);
-                                        string strResolvedBy = Welririx.Core.Converter.CastToString(obj[2]);
-                                        string strResolutionVersion = Welririx.Core.Converter.CastToString(obj[3]);
-                                        string strComments = Welririx.Core.Converter.CastToString(obj[4]);
+                                        DateTime dtResolutionDate = (DateTime)obj[0];
+                                        string strResolutionCode = Converter.CastToString(obj[1]);
+                                        string strResolvedBy = Converter.CastToString(obj[2]);
+                                        string strResolutionVersion = Converter.CastToString(obj[3]);
+                                        string strComments = Converter.CastToString(obj[4]);
 
                                         // Fields still at their NullDefault value keep the
                                         // problem's stored value, so the dialog updates only what
                                         // the user filled in.
-                                        if (!dtResolutionDate.Equals(Welririx.Core.Business.NullDefault.DateTimeDefault))
+                                        if (!dtResolutionDate.Equals(NullDefault.DateTimeDefault))
                                         {
                                             oReviewProblem.ResolutionDate = dtResolutionDate;
                                         }
-                                        if (!strResolutionCode.Equals(Welririx.Core.Business.NullDefault.StringDefault))
+                                        if (!strResolutionCode.Equals(NullDefault.StringDefault))
                                         {
                                             oReviewProblem.Resolution.Code = strResolutionCode;
                                         }
-                                        if (!strResolvedBy.Equals(Welririx.Core.Business.NullDefault.StringDefault))
+                                        if (!strResolvedBy.Equals(NullDefault.StringDefault))
                                         {
                                             oReviewProblem.ResolvedBy.EmployeeID = strResolvedBy;
                                         }
-                                        if (!strResolutionVersion.Equals(Welririx.Core.Business.NullDefault.StringDefault))
+                                        if (!strResolutionVersion.Equals(NullDefault.StringDefault))
                                         {
                                             oReviewProblem.ResolutionVersion = strResolutionVersion;
                                         }
@@ -752,9 +760,9 @@ namespace Welririx.CDR.TradeLicense
                                         // break. For example, "a<br><br>b" plus "c" becomes
                                         // "a<br>b<br><br>c". When no comment existed, the new text
                                         // replaces it as is.
-                                        if (!oReviewProblem.Comments.Equals(Welririx.Core.Business.NullDefault.StringDefault))
+                                        if (!oReviewProblem.Comments.Equals(NullDefault.StringDefault))
                                         {
-                                            if (!strComments.Equals(Welririx.Core.Business.NullDefault.StringDefault))
+                                            if (!strComments.Equals(NullDefault.StringDefault))
                                             {
                                                 oReviewProblem.Comments = oReviewProblem.Comments.Replace("<br><br>","<br>") + "<br><br>" + strComments;
                                             }
@@ -788,9 +796,9 @@ namespace Welririx.CDR.TradeLicense
             return oResult;
         }
 
-        private Welririx.Core.Result RefreshGrids(Welririx.UI.Web.Controls.GridState grdProblemState)
+        private Result RefreshGrids(GridState grdProblemState)
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
+            Result oResult = Result.Success;
             oResult += LoadProblemCollection();
             if (oResult.IsSuccess)
             {
@@ -800,38 +808,38 @@ namespace Welririx.CDR.TradeLicense
         }
 
 
-        private Welririx.Core.Result DisplayMessage(string p_strMsgID, string p_strControlID)
+        private Result DisplayMessage(string p_strMsgID, string p_strControlID)
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
-            string strMsg = Welririx.Core.Business.NullDefault.StringDefault;
-            oResult += Welririx.Core.ServerApplication.Strings.LoadLocalString(ref strMsg, this, p_strMsgID);
+            Result oResult = Result.Success;
+            string strMsg = NullDefault.StringDefault;
+            oResult += ServerApplication.Strings.LoadLocalString(ref strMsg, this, p_strMsgID);
             if (oResult.IsSuccess)
             {
                 // An empty control id shows an error box; otherwise the message is attached to
                 // that control as a validation message.
-                if (p_strControlID.Equals(Welririx.Core.Business.NullDefault.StringDefault))
+                if (p_strControlID.Equals(NullDefault.StringDefault))
                 {
-                    oResult += OpenMessageBox(strMsg, Welririx.UI.Web.Controls.CmdShowMessageBox.MessageBoxType.Error);
+                    oResult += OpenMessageBox(strMsg, CmdShowMessageBox.MessageBoxType.Error);
                 }
                 else
                 {
-                    oResult += Page.AddCommand(new Welririx.UI.Web.Controls.CmdSetValidationMsg(p_strControlID, strMsg));
+                    oResult += Page.AddCommand(new CmdSetValidationMsg(p_strControlID, strMsg));
                 }
                 if (!oResult.IsSuccess)
                 {
-                    oResult += new Welririx.Core.Result(this, ResultCodesApplet.FAILEDOperation, Welririx.Core.ResultSeverity.Fatal, "DisplayMessage() failed.");
+                    oResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Fatal, "DisplayMessage() failed.");
                 }
             }
             else
             {
-                oResult += new Welririx.Core.Result(this, ResultCodesApplet.UNABLEToReadResource, Welririx.Core.ResultSeverity.Fatal, "Unable to read resource file in DisplayMessage().");
+                oResult += new Result(this, ResultCodesApplet.UNABLEToReadResource, ResultSeverity.Fatal, "Unable to read resource file in DisplayMessage().");
             }
             return oResult;
         }
 
-        private Welririx.Core.Result LoadProblemCollection()
+        private Result LoadProblemCollection()
         {
-            Welririx.Core.Result oResult = Welririx.Core.Result.Success;
+            Result oResult = Result.Success;
             // The flag is reset first so that it stays false on any failure or when no open
             // problems are found. InitialLoad reads it to choose the grid control.
             DisplayViolations = false;
