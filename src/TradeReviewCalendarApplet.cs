@@ -128,7 +128,7 @@ namespace Welririx.CDR.TradeLicense
 				if (oReviews != null)
 				{
                     oReviews.Clear();
-                    Welririx.Core.Data.DBOperativeCollection dbo = new DBOperativeCollection();
+                    DBOperativeCollection dbo = new DBOperativeCollection();
                     dbo.Add(new IDOperativeByCommonID("CDR.TradeLicense", "Review.DueDate", ComparisonOperator.GTEQ, new DateTime(oItems.BeginRange.Year, oItems.BeginRange.Month, oItems.BeginRange.Day, 0, 0, 0)));
                     dbo.Add(new IDOperativeByCommonID("CDR.TradeLicense", "Review.DueDate", ComparisonOperator.LT, new DateTime(oItems.EndRange.Year, oItems.EndRange.Month, oItems.EndRange.Day, 23, 59, 59)));
                     dbo.Add(new IDOperativeByCommonID("CDR.TradeLicense", "Review.AssignedTo.EmployeeID", ComparisonOperator.IN, assignedToList));

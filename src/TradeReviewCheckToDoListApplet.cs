@@ -112,7 +112,7 @@ namespace Welririx.CDR.TradeLicense
       return Result.Success;
     }
 
-    public Result UpdateToDoListGrid(string gridId, Welririx.UI.Web.Controls.GridState gstate, Welririx.Core.AccessControl.IAccessUser user, StringDictionary parameters)
+    public Result UpdateToDoListGrid(string gridId, GridState gstate, IAccessUser user, StringDictionary parameters)
     {
       DataTablePager oTable = null;
       // On a failed query the grid state is left as it is and the failure is returned.
@@ -131,15 +131,13 @@ namespace Welririx.CDR.TradeLicense
       return Result.Success;
     }
 
-    public Result InitializeToDoListGrid(Welririx.UI.Web.Controls.Grid grid, Welririx.Core.AccessControl.IAccessUser user, StringDictionary parameters)
+    public Result InitializeToDoListGrid(Grid grid, IAccessUser user, StringDictionary parameters)
     {
-      Grid gInsp = grid;
-
-      gInsp.Columns.Clear();
-      gInsp.UseBindForId = true;
-      gInsp.MultiSelect = false;
+      grid.Columns.Clear();
+      grid.UseBindForId = true;
+      grid.MultiSelect = false;
 			// Default sort is the due date, matching the SUSPDT column added below.
-			gInsp.SortColumn = "SUSPDT";
+			grid.SortColumn = "SUSPDT";
       // GridID and ReviewerID are kept for later refreshes and cleared again in
       // CleanUpStateSettings.
       SaveStateValue("GridID", grid.ID);
@@ -155,51 +153,51 @@ namespace Welririx.CDR.TradeLicense
       colReviewKey.DecimalPlaces = 0;
 			colReviewKey.Moniker = "Welririx.CDR.TradeLicense.Review";
 			colReviewKey.Zoom = "Welririx.CDR.TradeLicense.TradeReviewViewerApplet";
-			gInsp.Columns.Add(colReviewKey);
+			grid.Columns.Add(colReviewKey);
 
 			GridColumn colReviewType = new GridColumn("REVIEWTYPE", "Review Type", "Review.ReviewType.Code");
 			colReviewType.Moniker = "Welririx.CDR.TradeLicense.Review";
-			gInsp.Columns.Add(colReviewType);
+			grid.Columns.Add(colReviewType);
 
-			GridColumn colInsNbr = new GridColumn("TYPENO", "#", "Review.ReviewTypeNumber");
-			colInsNbr.Moniker = "Welririx.CDR.TradeLicense.Review";
-			gInsp.Columns.Add(colInsNbr);
+			GridColumn colTypeNbr = new GridColumn("TYPENO", "#", "Review.ReviewTypeNumber");
+			colTypeNbr.Moniker = "Welririx.CDR.TradeLicense.Review";
+			grid.Columns.Add(colTypeNbr);
 
 			GridColumn colLicNbr = new GridColumn("LICENSENO", "License #", "Review.TradeLicense.LicenseNumber");
 			colLicNbr.ZoomColumn = "APTRADEKEY";
 			colLicNbr.Zoom = "Welririx.CDR.TradeLicense.TradeLicenseViewerApplet";
 			colLicNbr.Moniker = "Welririx.CDR.TradeLicense.Review";
-			gInsp.Columns.Add(colLicNbr);
+			grid.Columns.Add(colLicNbr);
 
 			GridColumn colLicType = new GridColumn("LICENSETYPE", "License Type", "Review.TradeLicense.LicenseType.LicenseType");
 			colLicType.Moniker = "Welririx.CDR.TradeLicense.Review";
-			gInsp.Columns.Add(colLicType);
+			grid.Columns.Add(colLicType);
 
 			GridColumn colIssDttm = new GridColumn("ISSDTTM", "Issued", "Review.IssuedDateTime");
 			colIssDttm.Moniker = "Welririx.CDR.TradeLicense.Review";
-			gInsp.Columns.Add(colIssDttm);
+			grid.Columns.Add(colIssDttm);
 
 			GridColumn colDueDate = new GridColumn("SUSPDT", "Due Date", "Review.DueDate");
 			colDueDate.Moniker = "Welririx.CDR.TradeLicense.Review";
-			gInsp.Columns.Add(colDueDate);
+			grid.Columns.Add(colDueDate);
 
 			// Hidden license key feeds the ZoomColumn of the License # column, so it must stay in
 			// the grid and in the query fields.
 			GridColumn colTrdKey = new GridColumn("APTRADEKEY", "", "Review.TradeLicense.TradeLicenseKey");
 			colTrdKey.HideAlways = true;
 			colTrdKey.Moniker = "Welririx.CDR.TradeLicense.Review";
-			gInsp.Columns.Add(colTrdKey); //7	 
+			grid.Columns.Add(colTrdKey); //7	 
 
 			// Selection keys come from the review key, which OnRecordResult reads as SelectedKey.
-			gInsp.KeyColumn = "APTRADEREVIEWKEY";
+			grid.KeyColumn = "APTRADEREVIEWKEY";
 
       if (rslt.IsSuccess)
-        gInsp.AddData(oTable);
+        grid.AddData(oTable);
 
       return rslt;
     }
 
-    public Result PopulateToDoListActionCommands(Welririx.UI.Web.Controls.MenuCommandCollection commands)
+    public Result PopulateToDoListActionCommands(MenuCommandCollection commands)
     {
 			commands.Add(new MenuCommand("Record Results", "OnRecordResult"));
       return Result.Success;
@@ -285,7 +283,7 @@ namespace Welririx.CDR.TradeLicense
 
 		#region Private Methods
 	
-		private Welririx.Core.Result LoadNotResolvedReview(string sEmployeeID)
+		private Result LoadNotResolvedReview(string sEmployeeID)
 		{
 			Result rslt = Result.Success;
 
