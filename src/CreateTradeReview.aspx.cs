@@ -59,7 +59,7 @@ namespace Welririx.CDR.TradeLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
-			((System.Web.UI.WebControls.TextBox) (this.ebLicenseNumber)).TextChanged += new System.EventHandler(this.EditBox1_TextChanged);
+			this.ebLicenseNumber.TextChanged += new System.EventHandler(this.EditBox1_TextChanged);
 			base.Applet = "Welririx.CDR.TradeLicense.CreateTradeReviewApplet";
 			base.HeaderTitle = "Create Trade License Review";
 			this.Load += new System.EventHandler(this.Page_Load);

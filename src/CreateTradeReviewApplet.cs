@@ -139,7 +139,7 @@ namespace Welririx.CDR.TradeLicense
             // The time box is looked up on the first load of the window that has it (the create page,
             // not the re-review modal) and kept in state, so that later requests place messages beside it.
             ebActualTime = FindControl<EditBox>("ebReviewActualTime") ?? ebActualTime;
-            this.SaveStateValue("ebActualTime", (EditBox)ebActualTime);
+            this.SaveStateValue("ebActualTime", ebActualTime);
 
             //return rslt
             return rslt;
@@ -344,7 +344,7 @@ namespace Welririx.CDR.TradeLicense
                             // This code on a failed AddReview is reported as an invalid review
                             // type on the review type box. Other failures go back to the caller
                             // without a message.
-                            if (result.Code == 3885004L)
+                            if (result.Code == TradeLicense.InvalidReviewType)
                             {
                                 result += DisplayMessage("InvalidReviewType", "ebReviewType");
                             }

@@ -31,7 +31,7 @@ namespace Welririx.CDR.TradeLicense
 		{
 			// The key is scoped by instance id so two open copies of this applet do not share the
 			// same session entry.
-			get { return ((Context)VContext).InstanceId + "_SOURCE";}
+			get { return VContext.InstanceId + "_SOURCE";}
 		}
 
 		//********************* CleanUpStateSettings *********************
@@ -115,7 +115,7 @@ namespace Welririx.CDR.TradeLicense
 					string resolveCode = objReviewProblem.Resolution.Code;
 					string resolvedBy = objReviewProblem.ResolvedBy.EmployeeID;
 					string resolvedVersion = objReviewProblem.ResolutionVersion;
-					string comments = (string) objReviewProblem.Comments;
+					string comments = objReviewProblem.Comments;
 
 					// The values are passed to the parent in this order: date, code, resolved by,
 					// version, comments.

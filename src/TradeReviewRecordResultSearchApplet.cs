@@ -31,7 +31,7 @@ namespace Welririx.CDR.TradeLicense
         {
             get
             {
-                return ((Context)VContext).InstanceId + "_SOURCE";
+                return VContext.InstanceId + "_SOURCE";
             }
         }
         
@@ -162,7 +162,7 @@ namespace Welririx.CDR.TradeLicense
 					{
 						foreach(GridState.GridCell cell in row.Cells)
 						{
-							if (((System.Web.UI.Control) cell.Column).ID != null && cell.Column.Bind.CompareTo("Review.ReviewKey")==0) {
+							if (cell.Column.ID != null && cell.Column.Bind.CompareTo("Review.ReviewKey")==0) {
 								// Throws if the cell value is not an integer.
 								allKeys[k] = int.Parse(cell.Value.ToString());
 								k++;
@@ -183,11 +183,11 @@ namespace Welririx.CDR.TradeLicense
         {
 	        int key = 0;
 	        string GridName = "";
-        	foreach(System.Collections.DictionaryEntry o in VContext.ControlValues)
+        	foreach(DictionaryEntry entry in VContext.ControlValues)
     		{
-    			if (o.Key.ToString().EndsWith("gTradeReviews"))
+    			if (entry.Key.ToString().EndsWith("gTradeReviews"))
     			{
-    				GridName = o.Key.ToString() ;
+    				GridName = entry.Key.ToString() ;
     				break;
     			}
     		}
@@ -202,7 +202,7 @@ namespace Welririx.CDR.TradeLicense
 						{
 							foreach(GridState.GridCell cell in row.Cells)
 							{
-								if (((System.Web.UI.Control) cell.Column).ID != null && cell.Column.Bind.CompareTo("Review.ReviewKey")==0) 
+								if (cell.Column.ID != null && cell.Column.Bind.CompareTo("Review.ReviewKey")==0) 
 								{
 									 key = int.Parse(cell.Value.ToString());
 									 break;

@@ -75,7 +75,7 @@ namespace Welririx.CDR.TradeLicense
         {
             // Scoped by applet instance id, so two open viewers keep separate source ids, e.g.
             // instance 42 gives "42_SOURCE".
-            get { return ((Context)this.VContext).InstanceId + "_SOURCE"; }
+            get { return this.VContext.InstanceId + "_SOURCE"; }
         }
 
         /// <summary>
@@ -354,7 +354,7 @@ namespace Welririx.CDR.TradeLicense
                                 UserControlContainer ucc = uc as UserControlContainer;
                                 // Ties the container to this applet instance so extension events
                                 // route back here.
-                                ucc.AppletId = ((Context)this.VContext).InstanceId;
+                                ucc.AppletId = this.VContext.InstanceId;
                                 ucc.AppletMoniker = "Welririx.CDR.TradeLicense.TradeReviewViewerDetailApplet";
 
                                 res += Welririx.UI.Web.ServerControlUtils.AddPageExtensionCollection(pec, "TradeReviewViewerDetail.aspx", uc);
