@@ -19,7 +19,7 @@ namespace Welririx.CDR.TradeLicense {
     {
         #region private data members
         /// <summary>
-        /// The review detail levic moniker.
+        /// The review detail component id.
         /// </summary>
         private const String m_REVIEWDETAIL = "ReviewDetail";
 

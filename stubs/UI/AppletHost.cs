@@ -99,7 +99,7 @@ namespace Welririx.UI.Web
             var a = applet = (VisualApplet)Activator.CreateInstance(t);
             a.Host = host;
             a.VContext.InstanceId = host.NewId();
-            a.VContext.SourceID = parent?.VContext.SourceID; // the control that raised the event that opened it (Vwr:256)
+            a.VContext.SourceID = parent?.VContext.SourceID; // the control that raised the event that opened it
             a.CurrentUser = user ?? host.User;
             a.Parent = parent;
             a.ParentDelegate = callback;
