@@ -45,9 +45,9 @@ namespace Welririx.CDR.TradeLicense
 			if (oEmployeeIds.Length > 0)
 			{
 				ArrayList assignedToList = new ArrayList();
-				foreach( String cid in oEmployeeIds )
+				foreach( String employeeId in oEmployeeIds )
 				{
-					assignedToList.Add(cid);
+					assignedToList.Add(employeeId);
 				}
 				if (showUnassigned)
 				{
@@ -113,9 +113,9 @@ namespace Welririx.CDR.TradeLicense
 			if (oEmployeeIds.Length > 0)
 			{
 				ArrayList assignedToList = new ArrayList();
-				foreach( String cid in oEmployeeIds )
+				foreach( String employeeId in oEmployeeIds )
 				{
-					assignedToList.Add(cid);
+					assignedToList.Add(employeeId);
 				}
 				if (showUnassigned)
 				{

@@ -212,11 +212,11 @@ namespace Welririx.CDR.TradeLicense
 			GridState gstate = GetControlValue(sGridId) as GridState;
 			int apTradeReviewKey = 0;
 
-			object x = gstate.SelectedKey;
-			if (x != null)
+			object selectedKey = gstate.SelectedKey;
+			if (selectedKey != null)
 			{
 				// SelectedKey is unboxed straight to int; a key held as another type throws here.
-				apTradeReviewKey = (int)x;
+				apTradeReviewKey = (int)selectedKey;
 			}
 		
       // Keys of 0 or 1 open nothing, so an empty selection leaves rslt as Success without opening

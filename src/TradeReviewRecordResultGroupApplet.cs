@@ -284,7 +284,7 @@ namespace Welririx.CDR.TradeLicense
             if (ValidatePageControls())
             {
                 HashSet<string> unauthorizedRows = new HashSet<string>();
-                bool noRows = false;
+                bool anyUnauthorized = false;
                 bool recorded = false;
 
                 bool bResolveProblem = false;
@@ -400,7 +400,7 @@ namespace Welririx.CDR.TradeLicense
                                 else
                                 {
                                     unauthorizedRows.Add(rv.ReviewKey.ToString());
-                                    noRows = true;
+                                    anyUnauthorized = true;
                                     continue;//go to next review
                                 }                                      
                             }
@@ -413,7 +413,7 @@ namespace Welririx.CDR.TradeLicense
 
                         // Unauthorized and disallowed reviews are reported, but they do not by
                         // themselves stop the view from closing when oResult is still success.
-                        if (noRows)
+                        if (anyUnauthorized)
                         {
                             string[] unauthorizedArray = new string[unauthorizedRows.Count];
                             unauthorizedRows.CopyTo(unauthorizedArray);
@@ -448,7 +448,7 @@ namespace Welririx.CDR.TradeLicense
             if (ValidatePageControls() && bValidatedClient)
             {
                 HashSet<string> unauthorizedRows = new HashSet<string>();
-                bool noRows = false;
+                bool anyUnauthorized = false;
                 bool recorded = false;
 
                 IReview reReview = (IReview)CompList.GetByID(m_LICENSEREREVIEW);
@@ -507,7 +507,7 @@ namespace Welririx.CDR.TradeLicense
                                     else
                                     {
                                         unauthorizedRows.Add(rv.ReviewKey.ToString());
-                                        noRows = true;
+                                        anyUnauthorized = true;
                                         continue;//go to next review
                                     }
                                 }
@@ -518,7 +518,7 @@ namespace Welririx.CDR.TradeLicense
                                 #endregion
                             }
 
-                            if (noRows)
+                            if (anyUnauthorized)
                             {
                                 string[] unauthorizedArray = new string[unauthorizedRows.Count];
                                 unauthorizedRows.CopyTo(unauthorizedArray);
@@ -550,7 +550,7 @@ namespace Welririx.CDR.TradeLicense
             if (ValidatePageControls())
             {
                 HashSet<string> unauthorizedRows = new HashSet<string>();
-                bool noRows = false;
+                bool anyUnauthorized = false;
                 bool recorded = false;
 
                 IReviewCollection reviews = (IReviewCollection)CompList.GetByID(m_LICENSEREVIEWS);
@@ -595,7 +595,7 @@ namespace Welririx.CDR.TradeLicense
                             else
                             {
                                 unauthorizedRows.Add(rv.ReviewKey.ToString());
-                                noRows = true;
+                                anyUnauthorized = true;
                                 continue;//go to next review
                             }                            
                         }
@@ -607,7 +607,7 @@ namespace Welririx.CDR.TradeLicense
                     }
 
 
-                    if (noRows)
+                    if (anyUnauthorized)
                     {
                         string[] unauthorizedArray = new string[unauthorizedRows.Count];
                         unauthorizedRows.CopyTo(unauthorizedArray);
